@@ -7,7 +7,6 @@ using System.Threading;
 
 using HART;
 using Utility;
-using HelpSetup;
 
 namespace ViatorCheckBT
 {

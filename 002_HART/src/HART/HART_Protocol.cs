@@ -1091,6 +1091,7 @@ namespace HART {
             ResponseReceived = 1,
             Timeout = 2,
             Sent = 3,
+            ACK = ResponseReceived,
         }
 
         /// <summary>
@@ -1384,7 +1385,8 @@ namespace HART {
         public enum MASTER_TYPE : int {
             Unknown = 2,
             Primary = 1,
-            Secondary = 0
+            Secondary = 0,
+            LINKMASTER = Secondary
         }
 
         public struct HART_TIMING {
