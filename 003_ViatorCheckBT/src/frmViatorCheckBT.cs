@@ -12,6 +12,213 @@ namespace ViatorCheckBT
 {
     public partial class frmViatorCheckBT : Form
     {
+        // Modem text commands, in the style of "dq" and "dw". Both timers take 4 hex digits of minutes.
+        private const string BT_MODEM_STANDBY_TIMER_COMMAND = "dt";
+        private const string BT_MODEM_POWEROFF_TIMER_COMMAND = "do";
+        private const string BT_MODEM_POWER_OFF_COMMAND = "dp";
+        private const string BT_MODEM_FACTORY_RESET_COMMAND = "df";
+        private const string BT_MODEM_STATUS_COMMAND = "ds";
+
+        // The battery bar runs from empty to full between these two voltages.
+        private const double BT_BATTERY_VOLTS_EMPTY = 2.0;
+        private const double BT_BATTERY_VOLTS_FULL = 3.0;
+
+        private HART_Protocol HartMaster = new HART_Protocol();
+        private ProgRegData.ProgramRegistryData PRD = new ProgRegData.ProgramRegistryData(@"GaltaLor\");
+        private HART_ID_Info HartIdInfo = new HART_ID_Info();
+        private ProgRegData.ProgramRegistryData.ComPorts[] ComPortList = new ProgRegData.ProgramRegistryData.ComPorts[0];
+        private string ComPortName = "";
+        private bool ModemFound;
+        private bool cancelCheckAllHart;
+        private bool CancelReadPV;
+        private bool ReadingBTStatus;
+
+        public frmViatorCheckBT()
+        {
+            InitializeComponent();
+            this.HartMaster.OnDelay += new HART_Protocol._HARTProtocolEvents_OnDelayEventHandler(this.HartMaster_OnDelay);
+            this.PRD.LocateSubKey(@"Com Filter\");
+            this.btnComUpdatePortList_Click(this, EventArgs.Empty);
+        }
+
+        public bool ViatorDebugEnabled
+        {
+            get { return (PRD.ProgKey("Debug Enabled") == "True"); }
+        }
+
+        private bool CancelCheckAllHart
+        {
+            get { return cancelCheckAllHart; }
+            set { cancelCheckAllHart = value; }
+        }
+
+        private void btnComUpdatePortList_Click(object sender, EventArgs e)
+        {
+            ProgRegData.ProgramRegistryData.ComPorts[] ports = PRD.SerialPortEnumeration(ProgRegData.ProgramRegistryData.MAX_PORTS);
+
+            ComPortList = Array.FindAll(ports, p => Program.ShowAllPorts
+                || (p.deviceType == ProgRegData.ProgramRegistryData.DEVICE_TYPE.BTModem)
+                || (p.deviceType == ProgRegData.ProgramRegistryData.DEVICE_TYPE.BTMACTekModem));
+            this.lstboxComPorts.BeginUpdate();
+            this.lstboxComPorts.Items.Clear();
+            foreach (ProgRegData.ProgramRegistryData.ComPorts port in ComPortList)
+            {
+                this.lstboxComPorts.Items.Add(port.COMPortName + "  " + port.COMPortDesc);
+            }
+            this.lstboxComPorts.EndUpdate();
+            this.toolStripStatusLabel1.Text = "Select a COM Port";
+        }
+
+        private void lstboxComPorts_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (this.lstboxComPorts.SelectedIndex < 0)
+                return;
+
+            this.HartMaster.HART_Close();
+            this.ComPortName = ComPortList[this.lstboxComPorts.SelectedIndex].COMPortName;
+            this.grpboxDeviceSettings.Enabled = false;
+            this.toolStripStatusLabel1.Text = "Checking for VIATOR® Bluetooth Interface on " + ComPortName;
+            this.Cursor = Cursors.WaitCursor;
+            this.Update();
+
+            ModemCheck check = new ModemCheck();
+            check.comPort = ComPortName;
+            check.BT_ModemCheckDevice();
+            this.ModemFound = check.active;
+            if (!check.active)
+            {
+                check.BT_ModemCheckSpecialMode();
+                if (check.cmd_mode)
+                {
+                    check.HARTModemSP.HART_Close();
+                }
+            }
+
+            this.HartMaster.HART_Open(ComPortName, false, false);
+            this.lstboxHartDevices.Items.Clear();
+            this.grpboxHartDevices.Enabled = true;
+            this.grpboxHartPrimaryVariable.Enabled = true;
+            this.btnHartReadPrimaryVar.Enabled = false;
+            if (check.active)
+            {
+                this.toolStripStatusLabel1.Text = "VIATOR® Bluetooth Interface found on " + ComPortName;
+                this.grpboxDeviceSettings.Enabled = true;
+                this.Bluetooth_UpdateInfo(ComPortName);
+            }
+            else if (check.cmd_mode)
+            {
+                this.toolStripStatusLabel1.Text = "VIATOR® Bluetooth Interface on " + ComPortName + " is in command mode";
+            }
+            else
+            {
+                this.toolStripStatusLabel1.Text = "No VIATOR® Bluetooth Interface answered on " + ComPortName;
+            }
+            this.Cursor = Cursors.Default;
+        }
+
+        private void btnComPortMapping_Click(object sender, EventArgs e)
+        {
+            if ((ComPortName.Length > 0) && (Program.CPM.getPortMap(ComPortName).viatorComPortMappedName == ""))
+            {
+                string[] freePorts = PRD.SerialPortsOpenEnumeration(Program.CPM.getMappedPortList(), false);
+                if (freePorts.Length > 0)
+                {
+                    Program.CPM.addPortMap(ComPortName, freePorts[0], "", true, ProgRegData.ProgramRegistryData.DEVICE_TYPE.BTModem);
+                }
+            }
+            new frmNoticeBox(this).ShowDialog();
+        }
+
+        private void frmViatorCheckBT_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            this.HartMaster.HART_Close();
+        }
+
+        private void lstboxHartDevices_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (this.lstboxHartDevices.SelectedIndex < 0)
+                return;
+
+            string entry = this.lstboxHartDevices.Text;
+            byte shortAddr = byte.Parse(entry.Substring(0, entry.IndexOf('\t')));
+            this.Cursor = Cursors.WaitCursor;
+            this.btnHartReadPrimaryVar.Enabled = this.HART_ReadDeviceInfo(shortAddr);
+            this.Cursor = Cursors.Default;
+        }
+
+        /// <summary>
+        /// Lets the window repaint and take clicks for n tenths of a second.
+        /// </summary>
+        private void updateScreen(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            Application.DoEvents();
+        }
+
+        #region GUILocks
+
+        private void GUILockBeforeCheckHartDevice()
+        {
+            this.grpboxComPorts.Enabled = false;
+            this.grpboxHartDevices.Enabled = false;
+            this.grpboxHartPrimaryVariable.Enabled = false;
+            this.grpboxDeviceSettings.Enabled = false;
+            this.lstboxHartDevices.Items.Clear();
+        }
+        private void GUIUnlockAfterCheckHartDevice()
+        {
+            this.grpboxComPorts.Enabled = true;
+            this.grpboxHartDevices.Enabled = true;
+            this.lstboxHartDevices.Enabled = true;
+            this.btnHartCheckDevice0.Enabled = true;
+            this.btnHartCheckAllDevices.Enabled = true;
+            this.grpboxHartPrimaryVariable.Enabled = true;
+            this.btnHartReadPrimaryVar.Enabled = (this.lstboxHartDevices.SelectedIndex >= 0);
+            this.grpboxDeviceSettings.Enabled = this.ModemFound;
+        }
+        private void GUIUnlockAfterCheckHartDeviceFail()
+        {
+            this.btnHartCheckAllDevices.Text = "Check All HART Devices";
+            this.GUIUnlockAfterCheckHartDevice();
+            this.btnHartReadPrimaryVar.Enabled = false;
+        }
+        private void GUIUnlockAfterCheckHartDeviceCancel()
+        {
+            this.GUIUnlockAfterCheckHartDeviceFail();
+        }
+        private void GUILockBeforeCheckAllDevices()
+        {
+            this.GUILockBeforeCheckHartDevice();
+            this.grpboxHartDevices.Enabled = true;
+            this.lstboxHartDevices.Enabled = false;
+            this.btnHartCheckDevice0.Enabled = false;
+            this.btnHartCheckAllDevices.Text = "Cancel";
+        }
+        private void GUIUnlockAfterCheckAllDevices()
+        {
+            this.btnHartCheckAllDevices.Text = "Check All HART Devices";
+            this.GUIUnlockAfterCheckHartDevice();
+        }
+        private void GUILockBeforeReadPrimaryVar()
+        {
+            this.grpboxComPorts.Enabled = false;
+            this.grpboxHartDevices.Enabled = false;
+            this.grpboxDeviceSettings.Enabled = false;
+            this.grpboxHartPrimaryVariable.Enabled = true;
+            this.btnHartReadPrimaryVar.Enabled = true;
+        }
+        private void GUIUnlockAfterReadPrimaryVar()
+        {
+            this.btnHartReadPrimaryVar.Text = "Read Primary Variable";
+            this.GUIUnlockAfterCheckHartDevice();
+        }
+
+        #endregion
+
         private void btnHartCheckDevice0_Click(object sender, EventArgs e)
         {
             this.toolStripStatusLabel1.Text = "Checking for HART device 0 on " + ComPortName;
@@ -873,6 +1080,59 @@ namespace ViatorCheckBT
             }
         }
         #endregion
+
+        /// <summary>
+        /// Reads the modem's status lines (NAME=value): firmware version and date, standby and
+        /// power-off minutes in 4 hex digits, and the battery readings T1 and T2 in hex.
+        /// </summary>
+        private void BT_StatusCommand()
+        {
+            VIATOR_BLUETOOTH_MODEM modem = new VIATOR_BLUETOOTH_MODEM();
+            string[] reply = HartMaster.HART_Modem_Send(BT_MODEM_STATUS_COMMAND);
+
+            if (reply == null)
+            {
+                BT_ClearBatteryVoltageBar();
+                return;
+            }
+            modem.ViatorComPortName = ComPortName;
+            modem.ViatorModemType = VIATOR_MODEM.VIATOR_MODEM_TYPE.Bluetooth;
+            foreach (string line in reply)
+            {
+                int eq = line.IndexOf('=');
+                if (eq < 0)
+                    continue;
+                string value = line.Substring(eq + 1).Trim();
+                switch (line.Substring(0, eq).Trim())
+                {
+                    case "FWV": modem.FWVersion = value; break;
+                    case "FWD": modem.FWDate = value; break;
+                    case "STB": modem.InactiveStandby = value; break;
+                    case "OFF": modem.InactivePowerDown = value; break;
+                    case "T1": modem.T1 = value; break;
+                    case "T2": modem.T2 = value; break;
+                }
+            }
+            try
+            {
+                update_lblFWVersion(modem.FWVersion);
+                update_lblFWDate(modem.FWDate);
+                update_msktxtboxStandbyTime(Convert.ToInt32(modem.InactiveStandby, 16).ToString());
+                update_msktxtboxOffTime(Convert.ToInt32(modem.InactivePowerDown, 16).ToString());
+                double volts = modem.BatteryVolts;
+                update_lblBatteryVoltage(volts.ToString("0.00") + " V");
+                int pct = (int)((volts - BT_BATTERY_VOLTS_EMPTY) * 100 / (BT_BATTERY_VOLTS_FULL - BT_BATTERY_VOLTS_EMPTY));
+                BT_SetBatteryVoltageBar(Math.Max(0, Math.Min(100, pct)));
+            }
+            catch (FormatException)
+            {
+                BT_ClearBatteryVoltageBar();
+            }
+            catch (ArgumentException)
+            {
+                BT_ClearBatteryVoltageBar();
+            }
+        }
 
         private void Bluetooth_UpdateInfo(string comPortName)
         {
