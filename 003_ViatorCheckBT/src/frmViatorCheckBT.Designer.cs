@@ -708,7 +708,8 @@ namespace ViatorCheckBT
             // 
             // frmViatorCheckBT
             // 
-XX;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
+            this.ClientSize = new System.Drawing.Size(719, 632);
             this.Controls.Add(this.statusStrip1);
             this.Controls.Add(this.btnHartProtocolUnitTest);
             this.Controls.Add(this.lstboxDbgMonitor);
