@@ -1403,7 +1403,7 @@ namespace ProgRegData
             {
                 // RegKey is reassigned here whatever the outcome. Later ProgKey calls then act on
                 // this key, or do nothing if it is null.
-                if ((RegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\")) != null)
+                if ((RegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\", true)) != null)
                 {
                     // The subtree removed is fixed by this literal and does not depend on
                     // SoftwareKey.
