@@ -56,13 +56,20 @@ namespace ViatorCheckBT.Tests
             timer.Interval = 200;
             timer.Tick += delegate
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                try
                 {
-                    if (f.Modal && (ready == null || ready(f)))
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        seen.Add(f.Text + " " + string.Join(" ", Strings(f)));
-                        f.Close();
+                        if (f.Modal && f.Visible && (ready == null || ready(f)))
+                        {
+                            seen.Add(f.Text + " " + string.Join(" ", Strings(f)));
+                            f.DialogResult = DialogResult.Cancel;
+                        }
                     }
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine("AnsweringDialogs: " + e);
                 }
             };
             timer.Start();
