@@ -17,13 +17,8 @@ namespace HART.Tests
         [Fact]
         public void PollingFrameBuiltByHartCommandParsesBack()
         {
-            HART_Protocol master = new HART_Protocol();
+            HART_Protocol master = Frames.Polling(3, 0x00);
             byte[] frame = new byte[255];
-            master.HART_Command();
-            master.HART_PreambleBytes = 5;
-            master.HART_Delimiter = 0x02;
-            master.HART_PollingAddr = 3;
-            master.HART_Comnd = 0x00;
             Assert.True(master.HART_Command(ref frame));
 
             HART_Protocol parser = new HART_Protocol();
@@ -67,14 +62,8 @@ namespace HART.Tests
         [Fact]
         public void FrameWithWrongCheckByteOrShortPreambleIsRejected()
         {
-            HART_Protocol master = new HART_Protocol();
-            byte[] frame = new byte[255];
-            master.HART_Command();
-            master.HART_PreambleBytes = 5;
-            master.HART_Delimiter = 0x02;
-            master.HART_PollingAddr = 1;
-            master.HART_Comnd = 0x01;
-            master.HART_Command(ref frame);
+            HART_Protocol master = Frames.Polling(1, 0x01);
+            byte[] frame = Frames.Bytes(master);
             int length = master.HART_PacketBytes;
 
             frame[length - 1] ^= 0x01;
