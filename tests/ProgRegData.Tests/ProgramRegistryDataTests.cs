@@ -105,31 +105,20 @@ namespace ProgRegData.Tests
 
     public class PortTests
     {
-        private const string Arbiter = "SYSTEM\\CurrentControlSet\\Control\\COM Name Arbiter";
-        private const string SerialComm = @"HARDWARE\\DEVICEMAP\\SERIALCOMM";
-
         public PortTests()
         {
             TestRegistry.Use();
         }
 
-        private static void ComDB(params int[] ports)
-        {
-            byte[] bits = new byte[32];
-            foreach (int port in ports)
-                bits[(port - 1) / 8] |= (byte)(1 << ((port - 1) % 8));
-            TestRegistry.Key(Arbiter, "ComDB", bits);
-        }
-
         [Fact]
         public void ComDBBitsSetAndClear()
         {
-            ComDB(8);
+            TestRegistry.ComDB(8);
             Assert.True(ProgramRegistryData.COMBitMaskCheck(8));
             Assert.False(ProgramRegistryData.COMBitMaskCheck(43));
             ProgramRegistryData.COMBitMaskSet(43, true);
             Assert.True(ProgramRegistryData.COMBitMaskCheck(43));
-            Assert.Equal(4, ((byte[])Registry.LocalMachine.OpenSubKey(Arbiter).GetValue("ComDB"))[5]);
+            Assert.Equal(4, ((byte[])Registry.LocalMachine.OpenSubKey(TestRegistry.Arbiter).GetValue("ComDB"))[5]);
             ProgramRegistryData.COMBitMaskSet(8, false);
             Assert.False(ProgramRegistryData.COMBitMaskCheck(8));
             Assert.True(ProgramRegistryData.COMBitMaskSelfTest());
@@ -139,7 +128,7 @@ namespace ProgRegData.Tests
         [Fact]
         public void OpenPortsLeaveOutReservedAndMappedPorts()
         {
-            ComDB(1, 3);
+            TestRegistry.ComDB(1, 3);
             ProgramRegistryData prd = new ProgramRegistryData();
 
             string[] free = prd.SerialPortsOpenEnumeration(new[] { "COM4" }, false);
@@ -155,7 +144,7 @@ namespace ProgRegData.Tests
         [Fact]
         public void SerialCommPortsAreTypedFilteredAndSorted()
         {
-            TestRegistry.Key(SerialComm,
+            TestRegistry.Key(TestRegistry.SerialComm,
                 @"\Device\Serial0", "COM10",
                 @"\Device\VSerial0", "COM3",
                 @"\Device\BtPort0", "COM9",
@@ -175,7 +164,7 @@ namespace ProgRegData.Tests
         public void BluetoothPortWithTheModemNameIsTheModem()
         {
             const string addr = "0016a4001122";
-            TestRegistry.Key(SerialComm, @"\Device\BthModem0", "COM5");
+            TestRegistry.Key(TestRegistry.SerialComm, @"\Device\BthModem0", "COM5");
             TestRegistry.Key(@"SYSTEM\CurrentControlSet\Enum\BTHENUM\Dev_" + addr + @"\7&0&0\Device Parameters",
                 "PortName", "COM5", "Bluetooth_UniqueID", "{00001101-0000-1000-8000-00805f9b34fb}#0016A4001122_C00000000");
             TestRegistry.Key(@"SYSTEM\CurrentControlSet\Services\BTHPORT\Parameters\Devices\" + addr,

@@ -10,6 +10,10 @@ namespace ProgRegData.Tests
     /// </summary>
     public static class TestRegistry
     {
+        // Spelled as ProgramRegistryData reads them.
+        public const string SerialComm = @"HARDWARE\\DEVICEMAP\\SERIALCOMM";
+        public const string Arbiter = "SYSTEM\\CurrentControlSet\\Control\\COM Name Arbiter";
+
         public static readonly string Folder = Create();
 
         private static string Create()
@@ -40,6 +44,17 @@ namespace ProgRegData.Tests
                 key.SetValue((string)nameValuePairs[i], nameValuePairs[i + 1]);
             key.Flush();
             return key;
+        }
+
+        /// <summary>
+        /// Writes the COM Name Arbiter's ComDB with the given ports reserved.
+        /// </summary>
+        public static void ComDB(params int[] ports)
+        {
+            byte[] bits = new byte[32];
+            foreach (int port in ports)
+                bits[(port - 1) / 8] |= (byte)(1 << ((port - 1) % 8));
+            Key(Arbiter, "ComDB", bits);
         }
     }
 }

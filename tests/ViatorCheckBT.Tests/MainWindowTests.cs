@@ -23,7 +23,7 @@ namespace ViatorCheckBT.Tests
         [Fact]
         public void PortListShowsThePortsInSerialComm()
         {
-            TestRegistry.Key(Ui.SerialComm, @"\Device\Serial0", "COM7", @"\Device\BtPort0", "COM5");
+            TestRegistry.Key(TestRegistry.SerialComm, @"\Device\Serial0", "COM7", @"\Device\BtPort0", "COM5");
             using (frmViatorCheckBT form = new frmViatorCheckBT())
             {
                 ListBox ports = Ui.Get<ListBox>(form, "lstboxComPorts");
@@ -112,7 +112,7 @@ namespace ViatorCheckBT.Tests
         {
             using (SerialPair pair = new SerialPair())
             {
-                TestRegistry.Key(Ui.SerialComm, @"\Device\Serial0", pair.ProgramEnd);
+                TestRegistry.Key(TestRegistry.SerialComm, @"\Device\Serial0", pair.ProgramEnd);
                 using (frmViatorCheckBT form = new frmViatorCheckBT())
                 {
                     form.Show();
@@ -132,7 +132,7 @@ namespace ViatorCheckBT.Tests
         [Fact]
         public void MappingButtonMapsTheSelectedPortToTheFirstFreePort()
         {
-            Ui.ComDB(1, 5);
+            TestRegistry.ComDB(1, 5);
             Ui.Mappings("COM40", "COM2", "", true);
             using (frmViatorCheckBT form = new frmViatorCheckBT())
             {

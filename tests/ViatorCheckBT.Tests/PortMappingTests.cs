@@ -26,7 +26,7 @@ namespace ViatorCheckBT.Tests
         [Fact]
         public void LoadListsEnabledMappingsAndFlagsDuplicates()
         {
-            Ui.ComDB(5);
+            TestRegistry.ComDB(5);
             Ui.Mappings("COM40", "COM12", "", true,
                         "COM41", "COM13", "", false,
                         "COM12", "COM14", "", true,
@@ -45,7 +45,7 @@ namespace ViatorCheckBT.Tests
         [Fact]
         public void DeleteEntryRemovesTheSelectedMapping()
         {
-            Ui.ComDB(5);
+            TestRegistry.ComDB(5);
             Ui.Mappings("COM40", "COM12", "", true, "COM42", "COM6", "", true);
             using (frmNoticeBox box = Open())
             {
@@ -79,7 +79,7 @@ namespace ViatorCheckBT.Tests
             string pairs = Path.Combine(ProgramFiles(), "com0com", "pairs.txt");
             string filter = Path.Combine(SerialPair.Root, "stubs", "filter", "bin", "Debug", "net48");
             File.Delete(Path.Combine(filter, "filter.log"));
-            Ui.ComDB(5);
+            TestRegistry.ComDB(5);
             Ui.Mappings("COM40", "COM12", "", true);
             // The program starts App Location + "\VSPCF.exe"; the trailing "/" keeps Mono's view of
             // the stand-in's folder whole.

@@ -104,17 +104,6 @@ namespace ViatorCheckBT.Tests
             }
         }
 
-        public const string SerialComm = @"HARDWARE\\DEVICEMAP\\SERIALCOMM";
-        public const string Arbiter = "SYSTEM\\CurrentControlSet\\Control\\COM Name Arbiter";
-
-        public static void ComDB(params int[] ports)
-        {
-            byte[] bits = new byte[32];
-            foreach (int port in ports)
-                bits[(port - 1) / 8] |= (byte)(1 << ((port - 1) % 8));
-            ProgRegData.Tests.TestRegistry.Key(Arbiter, "ComDB", bits);
-        }
-
         /// <summary>
         /// Stores mappings (BT port, mapped port, aux port, enabled) the way the program does, then
         /// loads Program.CPM from the registry again.
