@@ -15,6 +15,7 @@ using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
+using HART;
 
 class Device
 {
@@ -115,34 +116,26 @@ class Modem
     }
 
     /// <summary>
-    /// Takes one STX frame: preamble, delimiter, address, command, byte count, data, check byte
-    /// (the XOR of every byte from the delimiter on).
+    /// Takes one STX frame, parsed by the HART library's HART_Byte, and builds the ACK with its
+    /// HART_Command.
     /// </summary>
     static byte[] Hart(byte[] data)
     {
-        int i = 0;
-        while (i < data.Length && data[i] == 0xFF) i++;
-        int start = i;
-        if (data.Length - start < 5) return null;
-        byte delimiter = data[i++];
-        bool unique = (delimiter & 0x80) != 0;
-        int addrLength = unique ? 5 : 1;
-        if ((delimiter & 0x07) != 0x02 || data.Length < i + addrLength + 3) return null;
-        byte[] address = new byte[addrLength];
-        Array.Copy(data, i, address, 0, addrLength);
-        i += addrLength + ((delimiter & 0x60) >> 5);
-        byte command = data[i++];
-        int count = data[i++];
-        if (data.Length < i + count + 1) return null;
-        byte check = 0;
-        for (int k = start; k < i + count; k++) check ^= data[k];
-        if (check != data[i + count]) return null;
-        Console.WriteLine("HART command " + command + " to " + BitConverter.ToString(address));
+        HART_Protocol request = new HART_Protocol();
+        bool valid = false;
+        for (int i = 0; i < data.Length && !valid; i++)
+            valid = request.HART_Byte(data[i]);
+        if (!valid || request.HART_FrameType() != HART_Protocol.HART_FRAME_TYPE.STX) return null;
+        bool unique = request.HART_AddrType() == HART_Protocol.HART_ADDR_TYPE.Unique;
+        UniqueAddrField address = request.HART_UniqueAddr;
+        int command = request.HART_Comnd;
+        Console.WriteLine("HART command " + command + " to " + (unique
+            ? address.ManufID + "/" + address.DeviceType + "/" + address.UniqueDeviceIdentifier
+            : "short address " + request.HART_PollingAddr));
 
         Device dev = devices.Find(d => unique
-            ? ((address[0] & 0x3F) == (d.Manufacturer & 0x3F) && address[1] == d.Type
-               && ((address[2] << 16) + (address[3] << 8) + address[4]) == d.Id)
-            : (address[0] & 0x3F) == d.Address);
+            ? ((address.ManufID & 0x3F) == (d.Manufacturer & 0x3F) && address.DeviceType == d.Type && address.UniqueDeviceIdentifier == d.Id)
+            : request.HART_PollingAddr == d.Address);
         if (dev == null) return null;
 
         var body = new List<byte> { 0, 0 };
@@ -173,15 +166,20 @@ class Modem
                 body[0] = 64;   // command not implemented
                 break;
         }
-        var frame = new List<byte> { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, (byte)(unique ? 0x86 : 0x06) };
-        frame.AddRange(address);
-        frame.Add(command);
-        frame.Add((byte)body.Count);
-        frame.AddRange(body);
-        byte sum = 0;
-        for (int k = 5; k < frame.Count; k++) sum ^= frame[k];
-        frame.Add(sum);
-        return frame.ToArray();
+        HART_Protocol reply = new HART_Protocol();
+        reply.HART_Command();
+        reply.HART_PreambleBytes = 5;
+        reply.HART_Delimiter = 0x06;
+        if (unique)
+            reply.HART_UniqueAddr = address;
+        else
+            reply.HART_PollingAddr = request.HARTPacket.HPPollingAddr;
+        reply.HART_Comnd = command;
+        reply.HART_Data = body.ToArray();
+        byte[] frame = new byte[300];
+        reply.HART_Command(ref frame);
+        Array.Resize(ref frame, reply.HART_PacketBytes);
+        return frame;
     }
 
     static byte[] Id(int id) { return new byte[] { (byte)(id >> 16), (byte)(id >> 8), (byte)id }; }
@@ -196,7 +194,7 @@ class Modem
     static byte[] Packed(string text, int chars)
     {
         byte[] packed;
-        HART.HART_Util.PackAscii(chars, text.ToUpperInvariant(), out packed);
+        HART_Util.PackAscii(chars, text.ToUpperInvariant(), out packed);
         return packed;
     }
 }
