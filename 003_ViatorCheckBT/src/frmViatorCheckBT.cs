@@ -1095,8 +1095,6 @@ namespace ViatorCheckBT
                 BT_ClearBatteryVoltageBar();
                 return;
             }
-            modem.ViatorComPortName = ComPortName;
-            modem.ViatorModemType = VIATOR_MODEM.VIATOR_MODEM_TYPE.Bluetooth;
             foreach (string line in reply)
             {
                 int eq = line.IndexOf('=');
