@@ -13,12 +13,14 @@ rm -rf "$run" && mkdir -p "$run/programfiles/com0com"
 cp "$root/stubs/com0com/bin/Debug/net48/setupc.exe" "$run/programfiles/com0com/"
 shim="$root/stubs/serial/libmodemlines.so"
 
-# Windows' registration of the Bluetooth port COM5, and the filter program's folder as App Location.
+# Windows' registration of the Bluetooth port COM5, the filter program's folder as App Location,
+# and with VIATOR_DEBUG set, Debug Enabled as True for the debug controls.
 "$root/stubs/register-port.sh" "$run/registry" COM5
 filter="$run/registry/LocalMachine/software/galtalor/com filter"
 mkdir -p "$filter/com ports/mapping"
-printf '<values>\n<value name="App Location" type="string">%s/</value>\n</values>\n' \
-  "$root/stubs/filter/bin/Debug/net48" > "$filter/values.xml"
+{ printf '<values>\n<value name="App Location" type="string">%s/</value>\n' "$root/stubs/filter/bin/Debug/net48"
+  [ -z "${VIATOR_DEBUG:-}" ] || printf '<value name="Debug Enabled" type="string">True</value>\n'
+  printf '</values>\n'; } > "$filter/values.xml"
 
 # The serial cable: the program's end is COM5 in the run folder, the modem stand-in is on the other.
 "$root/stubs/serial/pair.sh" "$run/COM5" "$run/DEVICE" & pair=$!
