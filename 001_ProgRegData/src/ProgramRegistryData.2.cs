@@ -114,7 +114,7 @@ namespace ProgRegData
         /// i.e. to Create/Update the device table, you would call this, followed by FilterPorts
         /// Returns false to indicate a registry exception
         /// </summary>
-        /// <returns>Returns false on exception</returns>
+        /// <returns>Returns false on exception, or when the mapping key is missing</returns>
         public bool RemoveFilterPorts()
         {
             // This path spells out SOFTWARE_KEY, COM_FILTER, COM_PORTS and COM_PORT_MAPPING under
@@ -125,10 +125,15 @@ namespace ProgRegData
                 // Opened writable, which DeleteSubKeyTree needs. Each Device key is deleted
                 // together with its values.
                 RegistryKey devReg = Registry.LocalMachine.OpenSubKey(regPath, true);
+                if (devReg == null)
+                {
+                    return false;
+                }
                 foreach (string sName in devReg.GetSubKeyNames())
                 {
                     devReg.DeleteSubKeyTree(sName);
                 }
+                devReg.Close();
             }
             catch (ArgumentNullException)
             {
@@ -171,6 +176,7 @@ namespace ProgRegData
         {   
             //Remove old keys
             RemoveFilterPorts();
+            int deviceNum = 0;
 
             //
             // Update registry filter keys
@@ -188,10 +194,9 @@ namespace ProgRegData
                 // add the device name as a key as well
                 if (PortMapIn[i] != null && PortMapOut[i] != null)
                 {
-                    // Device keys are 1-based to match ComFilterMapping. Skipping an index leaves
-                    // a gap in the numbering, and ComFilterMapping stops reading at that gap, so
-                    // later devices are not returned.
-                    base.CreateSubKey(COM_DEVICE + " " + (i + 1).ToString());
+                    // Device keys are numbered from 1 without gaps over the entries written, as
+                    // ComFilterMapping stops reading at the first missing number.
+                    base.CreateSubKey(COM_DEVICE + " " + (++deviceNum).ToString());
                     base.ProgKey(BLUETOOTH_PORT, PortMapIn[i]);
                     base.ProgKey(VIRTUAL_PORT, PortMapOut[i]);
                     base.ProgKey(COM0COM_PORT, PortMapAux[i]);

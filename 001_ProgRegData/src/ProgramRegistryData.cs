@@ -69,8 +69,8 @@ namespace ProgRegData
         // Maximum number of ports which can be polled at any given POP.
         public const int MAX_PORTS = 256;
 
-        // OS String identifying Vista/Win7 systems.
-        private const String VistaStr = "6.";
+        // OS major version identifying Vista/Win7 and later systems.
+        private const int VistaMajor = 6;
 
         // Default constructor.
         public ProgramRegistryData()
@@ -673,8 +673,8 @@ namespace ProgRegData
                         // A missing enumerator key throws here. That exception ends the whole scan
                         // through the outer catch.
                         String[] possables = Key.GetSubKeyNames();
-                        // Every subkey writes the type and description of the current slot.
-                        // Without a match, the last subkey examined decides them.
+                        // Every subkey writes the type and description of the current slot until
+                        // one matches. Without a match, the last subkey examined decides them.
                         foreach (String val in possables)
                         {
                             /* Boards using the same FTDI devices but with
@@ -698,10 +698,9 @@ namespace ProgRegData
                                         Console.WriteLine("MINEMEX VIATOR found, nextPort " + portCount.ToString());
                                         ports[portCount].deviceType = DEVICE_TYPE.PFUSBModem;
                                         ports[portCount].COMPortDesc = "MINEMEX VIATOR USB      ";
-                                        // A match commits the entry right away, inside this loop,
-                                        // instead of at the shared check at the end of the outer
-                                        // loop.
-                                        portCount++;
+                                        // A match ends this search; the entry is committed by the
+                                        // shared check at the end of the outer loop.
+                                        break;
                                     }
                                     else
                                     {
@@ -1218,9 +1217,9 @@ namespace ProgRegData
          */
         public static OS OSCheck()
         {
-            // The check is a string prefix match. "6.1.7601..." gives VISTA. "5.1.2600..." and
-            // "10.0..." both give XP.
-            if ((Environment.OSVersion.Version.ToString()).StartsWith(VistaStr))
+            // The major version is compared as a number. "6.1.7601..." and "10.0..." give VISTA.
+            // "5.1.2600..." gives XP.
+            if (Environment.OSVersion.Version.Major >= VistaMajor)
             {
                 return (OS.VISTA);
             }

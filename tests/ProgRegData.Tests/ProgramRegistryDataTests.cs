@@ -73,12 +73,18 @@ namespace ProgRegData.Tests
         [Fact]
         public void FilterPortsReadBackThroughComFilterMappingThenDelProgKeyRemovesAll()
         {
+            // Before the mapping key exists there is nothing to remove, and nothing is written.
+            Registry.LocalMachine.CreateSubKey(@"Software\GaltaLor\Com Filter");
             ComFilterRegistryData cfrd = new ComFilterRegistryData(ComFilterRegistryData.SOFTWARE_KEY);
+            Assert.False(cfrd.RemoveFilterPorts());
+            Assert.False(cfrd.FilterPorts(1, new[] { "COM7" }, new[] { "COM8" }, new[] { "COM9" }, new[] { true }, new[] { ProgramRegistryData.DEVICE_TYPE.BTModem }));
+            Assert.True(cfrd.SetupComFilter());
             Assert.Equal(Environment.GetEnvironmentVariable("ProgramFiles") + ComFilterRegistryData.PROGRAM_UTILITIES_LOCATION,
                 new ProgramRegistryData().ProgKeyS(@"Software\GaltaLor\Com Filter\", ComFilterRegistryData.APP_LOCATION_KEY));
             cfrd.FilterPorts(1, new[] { "COM7" }, new[] { "COM8" }, new[] { "COM9" }, new[] { true }, new[] { ProgramRegistryData.DEVICE_TYPE.BTModem });
-            Assert.True(cfrd.FilterPorts(3, new[] { "COM40", "COM41", "COM42" }, new[] { "COM12", "COM13", null }, new[] { "COM101", "COM102", null },
-                new[] { true, false, true }, new[] { ProgramRegistryData.DEVICE_TYPE.BTModem, ProgramRegistryData.DEVICE_TYPE.USBModem, ProgramRegistryData.DEVICE_TYPE.BTModem }));
+            // The skipped middle entry leaves no gap in the device numbers.
+            Assert.True(cfrd.FilterPorts(3, new[] { "COM40", "COM42", "COM41" }, new[] { "COM12", null, "COM13" }, new[] { "COM101", null, "COM102" },
+                new[] { true, true, false }, new[] { ProgramRegistryData.DEVICE_TYPE.BTModem, ProgramRegistryData.DEVICE_TYPE.BTModem, ProgramRegistryData.DEVICE_TYPE.USBModem }));
 
             var ports = new System.Collections.Generic.List<ComFilterMapping.PORT>();
             foreach (ComFilterMapping.PORT port in new ComFilterMapping())
@@ -91,6 +97,7 @@ namespace ProgRegData.Tests
             Assert.Equal("COM101", ports[0].AuxPort);
             Assert.True(ports[0].PEnabled);
             Assert.Equal(ProgramRegistryData.DEVICE_TYPE.BTModem, ports[0].DevType);
+            Assert.Equal(2, ports[1].PortNum);
             Assert.Equal("COM41", ports[1].BTPort);
             Assert.False(ports[1].PEnabled);
             Assert.Equal(ProgramRegistryData.DEVICE_TYPE.USBModem, ports[1].DevType);
