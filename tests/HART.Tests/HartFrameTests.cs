@@ -1,6 +1,11 @@
+using System;
+using System.Reflection;
 using System.Threading;
 using PerfTime;
 using Xunit;
+
+// The time tests move the shared clock anchor, which the exchange tests time their frames by.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace HART.Tests
 {
@@ -104,6 +109,46 @@ namespace HART.Tests
             System.DateTime before = hpt.Now;
             Thread.Sleep(50);
             Assert.True(hpt.Now > before);
+        }
+
+        [Fact]
+        public void PerformanceTimeGivesATimeOfDayAcrossTheAnchor()
+        {
+            PerformanceTimeRoutine hpt = new PerformanceTimeRoutine();
+            FieldInfo anchorTime = typeof(PerformanceTimeRoutine).GetField("currDateTime", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo anchorCount = typeof(PerformanceTimeRoutine).GetField("initQueryTime", BindingFlags.NonPublic | BindingFlags.Static);
+            hpt.StrTime();
+            DateTime anchor = (DateTime)anchorTime.GetValue(null);
+            long count = (long)anchorCount.GetValue(null);
+
+            // The anchor's millisecond plus the elapsed ones stays a millisecond.
+            anchorTime.SetValue(null, anchor.AddMilliseconds(999 - anchor.Millisecond));
+            Thread.Sleep(20);
+            Assert.InRange(hpt.Time(), 0, 999);
+
+            // An anchor of the day before is taken again at the next conversion; a count from
+            // 23 hours before the first anchor still reads as its time of day.
+            long frequency = (long)typeof(PerformanceTimeRoutine).GetField("lpFreq", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hpt);
+            anchorTime.SetValue(null, anchor.AddDays(-1));
+            TimeSpan read = TimeSpan.Parse(hpt.StrTime(count - 23 * 3600 * frequency));
+            TimeSpan expected = anchor.AddHours(1).TimeOfDay;
+            Assert.InRange((read - expected).TotalMilliseconds, -5, 5);
+        }
+
+        [Fact]
+        public void AMasterTurnEndsTheSlaveTurns()
+        {
+            HART_Comm comm = new HART_Comm(new System.IO.Ports.SerialPort("COM99"));
+            comm.HART_NewState(HART_Comm.HART_BUS_STATE.Slave, 0);
+            Assert.True(comm.SlaveTimeToSend);
+            comm.HART_NewState(HART_Comm.HART_BUS_STATE.Primary, 0);
+            Assert.False(comm.SlaveTimeToSend);
+
+            comm.HART_NewState(HART_Comm.HART_BUS_STATE.BurstSlave, 0);
+            Assert.True(comm.BurstTimeToSend);
+            comm.HART_NewState(HART_Comm.HART_BUS_STATE.Secondary, 0);
+            Assert.False(comm.BurstTimeToSend);
+            comm.Done();
         }
 
         private static byte[] Slice(byte[] data, int start, int count)

@@ -17,6 +17,11 @@ namespace HART.Tests
             using (SerialPair pair = new SerialPair())
             {
                 HART_Protocol master = new HART_Protocol();
+                HART_Protocol frame = Polling(0, 0);
+                // Nothing is sent before the port is opened.
+                Assert.Equal(HART_Protocol.HART_SEND.Unknown, master.HART_Send(Bytes(frame), frame.HART_PacketBytes, false, HART_Protocol.MASTER_TYPE.LINKMASTER));
+                Assert.Null(master.HART_Modem_Send("\rdv"));
+
                 Assert.True(master.HART_Open(pair.ProgramEnd, false, false));
                 Assert.True(master.HART_IsOpen);
                 Thread.Sleep(50);   // the watch thread calls timeBeginPeriod

@@ -83,7 +83,7 @@ namespace HART
 		char[] ModemBuff;
 		public string[] StringModemBuff;
 		public volatile int StringModemLine, StringChars;
-		private Object synchronizeVariable = "locking variable";
+		private Object synchronizeVariable = new Object();
 		private Thread workerThreadWatchTimeouts;
 		public ManualResetEvent mre = new ManualResetEvent(false);
 
@@ -107,7 +107,7 @@ namespace HART
 			lastCharModemRxTime = hpt.Now;
 
 			// masterMode still has its default value here, because MasterMode can only be set
-			// after construction. A later change to MasterMode does not update masterRT1.
+			// after construction. A later change to MasterMode sets masterRT1 again.
 			if(masterMode == HART_Protocol.MASTER_TYPE.Primary)
 			{
 				masterRT1 = RT1_P;
@@ -285,6 +285,7 @@ namespace HART
 								}
 								break;
 							case HART_Protocol.HART_STATE.PollAddr:
+								HARTRcvdMsg.HARTPacket.HPPollingAddr = rxByte;
 								if((rxByte & 0x40) == 0x40)
 								{
 									burstMode = true;
@@ -296,7 +297,6 @@ namespace HART
 								}
 
 								byteCount = 0;
-								HARTRcvdMsg.HARTPacket.HPPollingAddr = rxByte;
 								if(HARTRcvdMsg.HART_ExpByteCount == 0)
 								{
 									HPState = HART_Protocol.HART_STATE.Command;
@@ -642,6 +642,8 @@ namespace HART
 						masterTimeToSend = false;
 						break;
 					case HART_BUS_STATE.Primary:
+						slaveTimeToSend = false;
+						burstSlaveTimeToSend = false;
 						if(masterMode == HART_Protocol.MASTER_TYPE.Primary)
 						{
 							masterTimeToSend = true;
@@ -673,6 +675,8 @@ namespace HART
 						burstSlaveTimeToSend = true;
 						break;
 					case HART_BUS_STATE.Secondary:
+						slaveTimeToSend = false;
+						burstSlaveTimeToSend = false;
 						if(masterMode == HART_Protocol.MASTER_TYPE.Secondary)
 						{
 							masterTimeToSend = true;
@@ -941,7 +945,11 @@ namespace HART
 		public HART_Protocol.MASTER_TYPE MasterMode
 		{
 			get{ return masterMode; }
-			set{ masterMode = value; }
+			set
+			{
+				masterMode = value;
+				masterRT1 = (masterMode == HART_Protocol.MASTER_TYPE.Primary) ? RT1_P : RT1_S;
+			}
 		}
 		public bool BurstTimeToSend
 		{

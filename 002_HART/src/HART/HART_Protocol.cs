@@ -124,14 +124,14 @@ namespace HART {
                 return false;
             if (left.HPUniqueAddr != right.HARTPacket.HPUniqueAddr)
                 return false;
-            for (int x = 0; x < left.HPExpBytes.Length; x++)
+            for (int x = 0; x < ((left.HPDelimiter & ADDR_EXP_BYTE_MASK) >> 5); x++)
                 if (left.HPExpBytes[x] != right.HARTPacket.HPExpBytes[x])
                     return false;
             if (left.HPCommand != right.HARTPacket.HPCommand)
                 return false;
             if (left.HPDataByteCount != right.HARTPacket.HPDataByteCount)
                 return false;
-            for (int x = 0; x < left.HPData.Length; x++)
+            for (int x = 0; x < left.HPDataByteCount; x++)
                 if (left.HPData[x] != right.HARTPacket.HPData[x])
                     return false;
             if (left.HPCheckByte != right.HARTPacket.HPCheckByte)
@@ -335,9 +335,8 @@ namespace HART {
             }
             set {
                 HARTPacket.HPExpBytes = value; // array of bytes [1,2 or 3]
-                // The array length is written into delimiter bits 5-6, but it is OR'ed in, so any
-                // count already present in the delimiter is not cleared first.
-                HARTPacket.HPDelimiter |= (byte)((value.Length << 5) & ADDR_EXP_BYTE_MASK);
+                // The array length replaces the count in delimiter bits 5-6.
+                HARTPacket.HPDelimiter = (byte)((HARTPacket.HPDelimiter & ~ADDR_EXP_BYTE_MASK) | ((value.Length << 5) & ADDR_EXP_BYTE_MASK));
             }
         }
 
@@ -999,10 +998,10 @@ namespace HART {
             else {
                 string s;
                 for (int tries = 0; tries < (HART_Protocol.MAX_HART_SEND_TRIES + 1); tries++) {
-                    s = HARTComm.hpt.StrTime() + " - ";
+                    s = HARTComm?.hpt.StrTime() + " - ";
                     switch (HART_SendOnce(commandBytes, commandLength, returnImmediately, masterType)) {
                         case HART_SEND.Unknown:
-                            s = HARTComm.hpt.StrTime() + " - ";
+                            s = HARTComm?.hpt.StrTime() + " - ";
                             return HART_SEND.Unknown;
                         case HART_SEND.ResponseReceived:
                             return HART_SEND.ResponseReceived;
@@ -1019,11 +1018,11 @@ namespace HART {
             // Sets the Windows timer resolution to 1 ms, so the short sleeps and timing checks
             // below are not rounded to the default tick.
             timeBeginPeriod(1);
-            HARTComm.HART_Switch = HART_Comm.HART_Device.HART;
 
             try {
                 if (serialPortHART == null) return HART_SEND.Unknown;
                 if (serialPortHART.IsOpen == false) return HART_SEND.Unknown;
+                HARTComm.HART_Switch = HART_Comm.HART_Device.HART;
                 HARTComm.HARTRcvdMsg.HARTPacket.HPValidPacket = false;
 
                 if (!HARTComm.waitToSend()) return HART_SEND.Timeout;
@@ -1100,13 +1099,13 @@ namespace HART {
         /// or an error occurred.
         /// </summary>
         public string[] HART_Modem_Send(string modemCommand) {
-            HARTComm.HART_Switch = HART_Comm.HART_Device.MODEM;
-            HARTComm.StringModemLine = 0;
-            HARTComm.StringChars = 0;
-            HARTComm.StringModemBuff[0] = null;
-            // force default value for manager
-            HARTComm.LastCharModemRxTime = HARTComm.hpt.Now;
             try {
+                HARTComm.HART_Switch = HART_Comm.HART_Device.MODEM;
+                HARTComm.StringModemLine = 0;
+                HARTComm.StringChars = 0;
+                HARTComm.StringModemBuff[0] = null;
+                // force default value for manager
+                HARTComm.LastCharModemRxTime = HARTComm.hpt.Now;
                 HARTComm.HARTRcvdMsg.HARTPacket.HPValidPacket = false;
                 // Busy-waits with no timeout until the bus manager allows the master to send.
                 while (!HARTComm.MasterTimeToSend) { }

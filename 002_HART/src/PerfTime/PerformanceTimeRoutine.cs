@@ -79,6 +79,12 @@ namespace PerfTime
                 // ticks at 10,000,000 per second give 350 ms. The multiply by 1000 comes before
                 // the divide, so sub-millisecond ticks are kept until the final division.
                 tm = (stopTime - initQueryTime)*1000 / lpFreq;
+                // A count taken before a re-anchor at the day change lies before the anchor; it
+                // is read as the same time of day on the day before.
+                if (tm < 0)
+                {
+                    tm += 24 * 3600000;
+                }
             
                 // Offsets are added field by field to the anchor's time of day. Each carry (ms to
                 // seconds, seconds to minutes, minutes to hours) is taken from the unwrapped sum
@@ -96,8 +102,8 @@ namespace PerfTime
                     scs = scs % 60;
                 }
 
-                // Hours receive the carry from minutes but are never wrapped at 24.
-                hrs = currDateTime.Hour + (tm / 3600000) % 24 + mns / 60; 
+                // Hours receive the carry from minutes and are wrapped at 24.
+                hrs = (currDateTime.Hour + (tm / 3600000) % 24 + mns / 60) % 24; 
                 if (mns > 59)
                 {
                     mns = mns % 60;
@@ -194,9 +200,9 @@ namespace PerfTime
                 QueryPerformanceCounter(out Valstop);
                 long tm;
                 tm = (Valstop - initQueryTime)*1000 / lpFreq;
-                // The anchor's millisecond is added to the elapsed milliseconds modulo 1000 with
-                // no wrap, so the result ranges from 0 to 1998.
-                return currDateTime.Millisecond + tm % 1000;
+                // The anchor's millisecond is added to the elapsed milliseconds modulo 1000 and
+                // wrapped again, so the result ranges from 0 to 999.
+                return (currDateTime.Millisecond + tm % 1000) % 1000;
             }
         }
         //Переменная для блокировки данных
