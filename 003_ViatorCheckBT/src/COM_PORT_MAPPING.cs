@@ -193,8 +193,7 @@ namespace ViatorCheckBT
             {
                 tempMapPorts[cnt++] = tempMap.viatorComPortMappedName;
             }
-            if (cnt > 0)
-                Array.Resize(ref tempMapPorts, cnt);
+            Array.Resize(ref tempMapPorts, cnt);
             return tempMapPorts;
         }
 

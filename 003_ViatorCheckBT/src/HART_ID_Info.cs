@@ -430,7 +430,7 @@ namespace ViatorCheckBT
                 new INDEX_STRING_STRUCT( 0x2607, "9712" ),
                 new INDEX_STRING_STRUCT( 0x2608, "4050" ),
                 new INDEX_STRING_STRUCT( 0x2609, "3680" ),
-                new INDEX_STRING_STRUCT( 0x360A, "ph 1054" ),
+                new INDEX_STRING_STRUCT( 0x260A, "ph 1054" ),
                 new INDEX_STRING_STRUCT( 0x260B, "3001L" ),
                 new INDEX_STRING_STRUCT( 0x260C, "8712H" ),
                 new INDEX_STRING_STRUCT( 0x260D, "3044C" ),

@@ -58,8 +58,7 @@ namespace ViatorCheckBT
         }
 
         /// <summary>
-        /// True only when Status0 is nonzero and bit 0x40 is set. All other bits of Status0 are
-        /// ignored here.
+        /// True when the response code in the low seven bits of Status0 is nonzero.
         /// </summary>
         private bool HartResponseCodeReported(byte Status0)
         {
@@ -67,7 +66,7 @@ namespace ViatorCheckBT
             {
                 return false;
             }
-            if ((Status0 & CONFIGURATION_CHANGED) == 0)
+            if ((Status0 & ~COMMUNICATION_ERROR) == 0)
             {
                 return false;
             }
@@ -85,9 +84,9 @@ namespace ViatorCheckBT
 
         /// <summary>
         /// The order of these checks matters because a later match overrides an earlier one.
-        /// Malfunction sets the result, configuration-changed, cold-start and more-status clear it,
-        /// and the loop-current and limit bits set it again. For example, 0x90 (malfunction plus
-        /// more status) gives false, while 0x81 (malfunction plus PV out of limits) gives true.
+        /// Configuration-changed, cold-start and more-status clear the result, and malfunction and
+        /// the loop-current and limit bits set it. For example, 0x90 (malfunction plus more status)
+        /// and 0x81 (malfunction plus PV out of limits) both give true, and 0x10 gives false.
         /// </summary>
         private bool HartFieldDeviceError(byte Status1)
         {
@@ -97,12 +96,6 @@ namespace ViatorCheckBT
             if (Status1 == 0)
             {
                 return false;
-            }
-
-            //critical status
-            if ((Status1 & DEVICE_MALFUNCTION) != 0)
-            {
-                b = true;
             }
 
             //normal status
@@ -117,6 +110,12 @@ namespace ViatorCheckBT
             if ((Status1 & MORE_STATUS) != 0)
             {
                 b = false;
+            }
+
+            //critical status
+            if ((Status1 & DEVICE_MALFUNCTION) != 0)
+            {
+                b = true;
             }
 
             if ((Status1 & LOOP_CURRENT_FIXED) != 0)

@@ -57,8 +57,10 @@ namespace ViatorCheckBT
 
                 if (createdNew)
                 {
-                    // In debug mode the window is locked at 1165 by 670. Otherwise it is locked at
-                    // 735 by 670. Min, max and size are all equal, so the user cannot resize it.
+                    V.Text = ProgramName + " for Fabrikam";
+                    // In debug mode the window is locked at 1165 by 670 and its title marks the
+                    // mode. Otherwise it is locked at 735 by 670. Min, max and size are all equal,
+                    // so the user cannot resize it.
                     if (V.ViatorDebugEnabled)
                     {
                         V.AutoScroll = true;
@@ -76,16 +78,15 @@ namespace ViatorCheckBT
                         V.MaximumSize = new System.Drawing.Size(735, 670);
                         V.MinimumSize = new System.Drawing.Size(735, 670);
                     }
-                    V.Text = ProgramName + " for Fabrikam";
                     V.ShowDialog();
                     // Keeps the mutex reachable until the dialog closes. Otherwise it could be
                     // collected early and a second copy would then start.
                     GC.KeepAlive(singleMutex);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                ShowThreadExceptionDialogAndLog(ex, MessageBoxButtons.OK);
             }
         }
 

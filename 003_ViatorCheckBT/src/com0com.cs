@@ -135,6 +135,7 @@ namespace ViatorCheckBT
                 // The parameterless WaitForExit also waits for the redirected output events to
                 // finish, so line is final here.
                 exeProc.WaitForExit();
+                exeProc.Close();
 
                 for (int i = 0; i < this.line; i++)
                 {
@@ -339,7 +340,7 @@ namespace ViatorCheckBT
                     && (pairs[i].prms[PortB].PortName == PortNameB))
                 {
 
-                    // The cached entry keeps present and prms unchanged after removal.
+                    // Removal drops the pair from the cache.
                     if (remove)
                     {
                         removePair(i);
@@ -483,8 +484,8 @@ namespace ViatorCheckBT
             for (int i = 0; i < createAppPorts.Length; i++)
             {
                 entryFound = false;
-                // Test mode never claims a spare, so one unused pair covers every miss. A true
-                // return therefore means a new pair would be needed.
+                // Each spare is claimed by one miss, in test mode too. A true return in test mode
+                // therefore means a new pair would be needed.
                 if (reclaimedPairs < this.totalPairs)
                 {
                     for (int j = 0; j < this.pairs.Length; j++)
@@ -498,8 +499,8 @@ namespace ViatorCheckBT
                                 modifyPair(j, createAppPorts[i], createAuxPorts[i]);
                                 pairs[j].prms[PortA].PortName = createAppPorts[i];
                                 pairs[j].prms[PortB].PortName = createAuxPorts[i];
-                                position[j] = true;
                             }
+                            position[j] = true;
                             entryFound = true;
                             break;
                         }
@@ -640,6 +641,9 @@ namespace ViatorCheckBT
             {
                 p.WaitForExit();
             }
+            // The removed pair is no longer present, nor counted in totalPairs.
+            pairs[pairing].present = false;
+            this.totalPairs--;
         }
 
 

@@ -102,9 +102,12 @@ namespace ViatorCheckBT
                     }
 
                     // Marks the HART port number as in use, for example "COM12" sets bit 12. A
-                    // name shorter than three characters, or one that is not numeric after "COM",
-                    // throws here.
-                    ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(itemMap.viatorComPortMappedName.Substring((3), itemMap.viatorComPortMappedName.Length - 3)), true);  // give to the in use locator
+                    // name with no number after "COM", a map error, marks nothing.
+                    short mappedPortNum;
+                    if ((itemMap.viatorComPortMappedName.Length > 3) && Int16.TryParse(itemMap.viatorComPortMappedName.Substring(3), out mappedPortNum))
+                    {
+                        ProgRegData.ProgramRegistryData.COMBitMaskSet(mappedPortNum, true);  // give to the in use locator
+                    }
                     lstboxNoticePorts.Items.Add(mappedPort);
                     counter++;
                 }
@@ -124,8 +127,8 @@ namespace ViatorCheckBT
             //show the wait form
             PortInstallInstr fPIR = new PortInstallInstr();
 
-            // Every exception in these steps is swallowed. The finally block still runs, so the
-            // form always closes, and any step after the failure point is skipped without notice.
+            // An exception in these steps skips the steps after the failure point and is shown to
+            // the user. The finally block still runs, so the form always closes.
             try
             {
                 //sometimes the open enumeration returns only some free ports - select the start point where the ports are high
@@ -213,16 +216,19 @@ namespace ViatorCheckBT
                 // after it. Keep this bracket in this order.
                 for (int i = 0; i < mappedComPorts.Length; i++)
                 {
-                    // Substring(3) drops "COM" and Convert.ToInt16 parses the rest. A name without
-                    // digits throws, and the outer catch then skips all remaining exit steps.
-                    ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring((3))), false); // give to the mapped port locator
+                    // Substring(3) drops "COM" and Convert.ToInt16 parses the rest. Mappings with
+                    // no HART name have no bit. A name without digits throws, and the outer catch
+                    // then skips all remaining exit steps.
+                    if (mappedComPorts[i] != "")
+                        ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring((3))), false); // give to the mapped port locator
                 }
 
                 MyCOM0COM.updatePairs(mappedComPorts, addedComPorts, isEnabled, false);
 
                 for (int i = 0; i < mappedComPorts.Length; i++)
                 {
-                    ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring((3))), true); // give to the in use locator
+                    if (mappedComPorts[i] != "")
+                        ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring((3))), true); // give to the in use locator
                 }
 
                 Program.CPM.addPortsToReg();
@@ -265,8 +271,9 @@ namespace ViatorCheckBT
                     myProcess.Start();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show("Failed to install the COM port mappings: " + ex.Message);
             }
             finally
             {
@@ -309,6 +316,7 @@ namespace ViatorCheckBT
 
             Font MyFont = new Font("Arial", 10, System.Drawing.FontStyle.Regular);
             e.Graphics.DrawString(PrintMsg, MyFont, Brushes.Black, 10, 10);
+            MyFont.Dispose();
         }
 
         private void btnDeleteComPortMap_Click(object sender, System.EventArgs e)

@@ -482,7 +482,7 @@ namespace ViatorCheckBT
                     this.toolStripStatusLabel1.Text = "No HART device " + i.ToString() + " on " + ComPortName;
                 }
             }
-            if (FoundOne == false)
+            if ((FoundOne == false) && (this.cancelCheckAllHart == false))
             {
                 MessageBox.Show("Failed to find HART device on " + ComPortName);
                 this.Cursor = Cursors.Default;
@@ -722,11 +722,17 @@ namespace ViatorCheckBT
         }  
         private void btnBTApplyTimerChanges_Click(object sender, EventArgs e)
         {
+            // Empty or out of range timer boxes send nothing and leave the settings enabled.
+            short standbyMins, offMins;
+            if (!Int16.TryParse(this.msktxtboxBTStandbyTime.Text, out standbyMins) || !Int16.TryParse(this.msktxtboxBTOffTime.Text, out offMins))
+            {
+                this.toolStripStatusLabel1.Text = "Enter both timer values in minutes.";
+                return;
+            }
             this.grpboxDeviceSettings.Enabled = false;
-            // Convert.ToInt16 throws on empty or non-numeric mask text and overflows above 32767.
             // The standby timer is sent before the power-off timer.
-            this.BT_StandbyTimer( System.Convert.ToInt16( this.msktxtboxBTStandbyTime.Text ));
-            this.BT_PowerOffTimer( System.Convert.ToInt16( this.msktxtboxBTOffTime.Text ));
+            this.BT_StandbyTimer( standbyMins );
+            this.BT_PowerOffTimer( offMins );
             // The modem is given time to apply both timers before its status is read back.
             this.updateScreen(3);
             this.Bluetooth_UpdateInfo(this.ComPortName);

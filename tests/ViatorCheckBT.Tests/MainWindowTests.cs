@@ -54,7 +54,7 @@ namespace ViatorCheckBT.Tests
             TestRegistry.Key(@"Software\GaltaLor\Com Filter\", "Debug Enabled", "False");
 
             Assert.Equal(new Size(1165, 670), size);
-            Assert.Equal("VIATORCheck for Fabrikam", title);
+            Assert.Equal("VIATORCheck  !!DEBUG MODE!!", title);
             Assert.True(monitorShown);
         }
 
@@ -130,6 +130,25 @@ namespace ViatorCheckBT.Tests
         }
 
         [Fact]
+        public void ApplyWithAnEmptyTimerBoxSendsNothingAndKeepsTheSettings()
+        {
+            using (frmViatorCheckBT form = new frmViatorCheckBT())
+            {
+                form.Show();
+                GroupBox settings = Ui.Get<GroupBox>(form, "grpboxDeviceSettings");
+                settings.Enabled = true;
+                Ui.Get<MaskedTextBox>(form, "msktxtboxBTStandbyTime").Text = "";
+                Ui.Get<MaskedTextBox>(form, "msktxtboxBTOffTime").Text = "30";
+
+                Ui.Click(form, "btnBTApplyTimerChanges_Click");
+
+                Assert.True(settings.Enabled);
+                Assert.StartsWith("Enter both timer values", Ui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel1").Text);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void MappingButtonMapsTheSelectedPortToTheFirstFreePort()
         {
             TestRegistry.ComDB(1, 5);
@@ -176,8 +195,9 @@ namespace ViatorCheckBT.Tests
             Assert.True(status.HartStatusOk(0, 0));
             Assert.False(status.HartStatusOk(0x80, 0));
             Assert.False(status.HartStatusOk(0x40, 0));
-            Assert.True(status.HartStatusOk(0x20, 0));
-            Assert.True(status.HartStatusOk(0, 0x90));
+            Assert.False(status.HartStatusOk(0x02, 0));
+            Assert.True(status.HartStatusOk(0, 0x10));
+            Assert.False(status.HartStatusOk(0, 0x90));
             Assert.False(status.HartStatusOk(0, 0x81));
             Assert.False(status.HartStatusOk(0, 0x08));
         }

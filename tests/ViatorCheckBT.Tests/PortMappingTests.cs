@@ -59,6 +59,10 @@ namespace ViatorCheckBT.Tests
                 Assert.False(Program.CPM.PortDictionary.ContainsKey("COM42"));
                 Assert.True(Program.CPM.PortDictionary.ContainsKey("COM40"));
                 Assert.False(ProgramRegistryData.COMBitMaskCheck(6));
+
+                list.SelectedIndex = 0;
+                Ui.Click(box, "btnDeleteComPortMap_Click");
+                Assert.Empty(Program.CPM.getMappedPortList());
             }
         }
 
@@ -81,6 +85,8 @@ namespace ViatorCheckBT.Tests
             File.Delete(Path.Combine(filter, "filter.log"));
             TestRegistry.ComDB(5);
             Ui.Mappings("COM40", "COM12", "", true);
+            // A mapping with no HART port yet has no port bit and is not stored.
+            Program.CPM.addPortMap("COM41", "", "", false, ProgramRegistryData.DEVICE_TYPE.BTModem);
             // The program starts App Location + "\VSPCF.exe"; the trailing "/" keeps Mono's view of
             // the stand-in's folder whole.
             TestRegistry.Key(@"Software\GaltaLor\Com Filter\", "App Location", filter + "/", "Startup Enabled", "False");
@@ -103,6 +109,22 @@ namespace ViatorCheckBT.Tests
         }
 
         [Fact]
+        public void MappingWithNoPortNumberIsListedAsAMapErrorAndExitSaysItFailed()
+        {
+            ProgramFiles();
+            TestRegistry.ComDB(5);
+            Ui.Mappings("COM40", "COM12", "", true, "COM43", "COM", "", true);
+            using (frmNoticeBox box = Open())
+            {
+                Assert.Equal(new[] { "COM12  instead of  COM40", "COM??? map error  COM43" },
+                    Ui.Get<ListBox>(box, "lstboxNoticePorts").Items.Cast<string>().OrderBy(s => s, StringComparer.Ordinal));
+
+                var seen = Ui.AnsweringDialogs(() => Ui.Click(box, "btnNoticeBoxExit_Click"));
+                Assert.Contains(seen, s => s.Contains("Failed to install the COM port mappings"));
+            }
+        }
+
+        [Fact]
         public void PairListOfTheSetupProgramIsParsed()
         {
             string pairs = Path.Combine(ProgramFiles(), "com0com", "pairs.txt");
@@ -119,6 +141,14 @@ namespace ViatorCheckBT.Tests
             // A miss reuses a pair that no requested port claims; only with none spare is one created.
             Assert.False(pairing.updatePairs(new[] { "COM12", "COM15" }, new[] { "COM100", "COM102" }, new[] { true, true }, true));
             Assert.True(pairing.updatePairs(new[] { "COM12", "COM14", "COM15" }, new[] { "COM100", "COM101", "COM102" }, new[] { true, true, true }, true));
+            // One spare covers one miss only.
+            Assert.True(pairing.updatePairs(new[] { "COM12", "COM15", "COM16" }, new[] { "COM100", "COM102", "COM103" }, new[] { true, true, true }, true));
+
+            // A removed pair is no spare any more.
+            Assert.True(pairing.checkForEntry("COM12", "COM100", false, false, true));
+            pairing.removeUnMarkedPairs();
+            Assert.DoesNotContain("COM14", File.ReadAllText(pairs));
+            Assert.True(pairing.updatePairs(new[] { "COM12", "COM15" }, new[] { "COM100", "COM102" }, new[] { true, true }, true));
         }
 
         [Fact]
