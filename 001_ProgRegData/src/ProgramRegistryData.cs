@@ -361,12 +361,16 @@ namespace ProgRegData
                                             // catch turns that into null.
                                             string BTDADDR = (value.ToString().Substring(39, 12).ToLower());
 
+                                            keyBluetoothID.Close();
                                             keyBluetoothID = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\\CurrentControlSet\\Services\\BTHPORT\\Parameters\\Devices\\" + BTDADDR, false);
                                             if (keyBluetoothID != null)
                                             {
                                                 value = keyBluetoothID.GetValue("Name");
+                                                keyBluetoothID.Close();
                                                 if (value != null)
                                                 {
+                                                    keyDeviceName.Close();
+                                                    keyEnum.Close();
                                                     // Bytes above 0x7F decode as '?'. Trailing zero
                                                     // bytes remain as '\0' characters.
                                                     return new ASCIIEncoding().GetString((byte[])value);
@@ -375,11 +379,14 @@ namespace ProgRegData
                                         }
                                     }
                                 }
+                                keyBluetoothID?.Close();
                             }
                         }
+                        keyDeviceName.Close();
                     }
                 }
 
+                keyEnum.Close();
                 return null;
             }
             catch
