@@ -2,7 +2,7 @@
  * Stand-in for the Windows DLLs that the libraries call (Kernel32.dll, winmm.dll, setupapi.dll).
  * Only the functions they use are here:
  *   Kernel32: QueryPerformanceCounter, QueryPerformanceFrequency (the monotonic clock), GetLastError.
- *   winmm:    timeBeginPeriod (always succeeds).
+ *   winmm:    timeBeginPeriod, timeEndPeriod (always succeed).
  *   setupapi: the device list calls, over the devices listed in the text file named by the
  *             environment variable SETUPAPI_DEVICES, one a line: "<instance ID> <class name>",
  *             such as "ROOT\PORTS\0000 Ports".
@@ -45,6 +45,8 @@ int QueryPerformanceCounter(long long *count)
 }
 
 unsigned int timeBeginPeriod(unsigned int period) { (void)period; return 0; }
+
+unsigned int timeEndPeriod(unsigned int period) { (void)period; return 0; }
 
 int GetLastError(void) { return lastError; }
 

@@ -34,6 +34,8 @@ namespace HART
 
 		[DllImport("winmm.dll", EntryPoint="timeBeginPeriod") ]
 		internal static extern UInt32 timeBeginPeriod(UInt32 period);
+		[DllImport("winmm.dll", EntryPoint="timeEndPeriod") ]
+		internal static extern UInt32 timeEndPeriod(UInt32 period);
 
 		private HART_Protocol.MASTER_TYPE masterMode;
 		private volatile bool masterTimeToSend = false;
@@ -190,6 +192,7 @@ namespace HART
 							return;
 
 						Timeout = 0;
+						TimeSpan dtSpan2 = hpt.Now - lastCharRxTime;
 						lastCharRxTime = hpt.Now;
 						RxTimeoutFlag = true;
 
@@ -230,13 +233,10 @@ namespace HART
 							HARTRcvdMsg.HARTPacket.HPPreambleBytes = 0;
 							continue;
 						}
+						// The gap is the time since the previous byte; it is not counted for the
+						// delimiter, whose previous byte is part of the preamble.
 						if(!pastPreamble)
-							lastCharRxTime = hpt.Now;
-
-						// lastCharRxTime was just set to now for this byte, so this span is
-						// normally near zero; only the Milliseconds component (0-999) is compared,
-						// not the total span.
-						TimeSpan dtSpan2 = hpt.Now - lastCharRxTime;
+							dtSpan2 = TimeSpan.Zero;
 						if(dtSpan2.Milliseconds > GAP_ERROR)
 						{
 							HARTRcvdMsg.HARTPacket.HPGAPErrors++;
@@ -505,9 +505,11 @@ namespace HART
 									break;
 							}
 							SetNextState(HARTRcvdMsg.HART_FrameType());
-							// This assigns the same object, not a copy; HARTResponseMsg and
-							// HARTRcvdMsg refer to one instance from here on.
-							HARTResponseMsg = HARTRcvdMsg;
+							// The response is a copy, with its own arrays, so the next frame's
+							// bytes do not change it while it is read.
+							HARTResponseMsg.HARTPacket = HARTRcvdMsg.HARTPacket;
+							HARTResponseMsg.HARTPacket.HPExpBytes = (byte[])HARTRcvdMsg.HARTPacket.HPExpBytes.Clone();
+							HARTResponseMsg.HARTPacket.HPData = (byte[])HARTRcvdMsg.HARTPacket.HPData.Clone();
 							HARTResponseMsg.HARTPacket.HPValidPacket = ValidPacketFrame;
 							HARTRcvdMsg.HART_ValidPacket = ValidPacketFrame;
 							// OnReceived is raised on the serial port's event thread while
@@ -746,7 +748,7 @@ namespace HART
 			serialPortHART.DataReceived += new SerialDataReceivedEventHandler(serialPortHART_DataReceived);
 
 			// Sets the system timer resolution to 1 ms so Sleep(1) and the millisecond timeouts
-			// are close to their nominal values; timeEndPeriod is never called.
+			// are close to their nominal values, until the thread ends.
 			timeBeginPeriod(1); // call with argument of 1 to set the desired minimum resolution to 1 millisecond
 
 			do 
@@ -776,6 +778,7 @@ namespace HART
 				Thread.Sleep(1);
 
 			} while (StopFlag == false);
+			timeEndPeriod(1);
 			hpt.StrTime();
 
 		}
@@ -874,6 +877,7 @@ namespace HART
 				}
 				Thread.Sleep(1);
 			}
+			timeEndPeriod(1);
 			lock(synchronizeVariable)
 			{
 				hpt.StrTime();
@@ -907,6 +911,7 @@ namespace HART
 				}
 				Thread.Sleep(1);
 			}
+			timeEndPeriod(1);
 			lock(synchronizeVariable)
 			{
 				hpt.StrTime();

@@ -72,6 +72,8 @@ namespace HART {
 
         [DllImport("winmm.dll", EntryPoint = "timeBeginPeriod")]
         internal static extern UInt32 timeBeginPeriod(UInt32 period);
+        [DllImport("winmm.dll", EntryPoint = "timeEndPeriod")]
+        internal static extern UInt32 timeEndPeriod(UInt32 period);
 
         private bool newPacket = true;
         private bool pastPreamble;
@@ -904,26 +906,32 @@ namespace HART {
             }
             catch (ArgumentNullException argNullEx) {
                 Console.WriteLine(argNullEx.ToString());
+                HART_Close();
                 return false;
             }
             catch (ArgumentOutOfRangeException argOutOfRangeEx) {
                 Console.WriteLine(argOutOfRangeEx.ToString());
+                HART_Close();
                 return false;
             }
             catch (ArgumentException argEx) {
                 Console.WriteLine(argEx.ToString());
+                HART_Close();
                 return false;
             }
             catch (InvalidOperationException invalidOpEx) {
                 Console.WriteLine(invalidOpEx.ToString());
+                HART_Close();
                 return false;
             }
             catch (UnauthorizedAccessException unauthorizedAccEx) {
                 Console.WriteLine(unauthorizedAccEx.ToString());
+                HART_Close();
                 return false;
             }
             catch (System.IO.IOException ioEx) {
                 Console.WriteLine(ioEx.ToString());
+                HART_Close();
                 return false;
             }
         }
@@ -1024,6 +1032,7 @@ namespace HART {
                 if (serialPortHART.IsOpen == false) return HART_SEND.Unknown;
                 HARTComm.HART_Switch = HART_Comm.HART_Device.HART;
                 HARTComm.HARTRcvdMsg.HARTPacket.HPValidPacket = false;
+                HARTComm.HARTResponseMsg.HARTPacket.HPValidPacket = false;
 
                 if (!HARTComm.waitToSend()) return HART_SEND.Timeout;
 
@@ -1082,6 +1091,9 @@ namespace HART {
             }
             catch (TimeoutException) {
                 return HART_SEND.Unknown; // looping problem!
+            }
+            finally {
+                timeEndPeriod(1);
             }
         }
 
@@ -1172,6 +1184,9 @@ namespace HART {
             }
             catch (TimeoutException) {
                 return HART_SEND.Unknown; // looping problem!
+            }
+            finally {
+                timeEndPeriod(1);
             }
         }
 
