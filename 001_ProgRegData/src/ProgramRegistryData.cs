@@ -366,9 +366,9 @@ namespace ProgRegData
                                             if (keyBluetoothID != null)
                                             {
                                                 value = keyBluetoothID.GetValue("Name");
-                                                keyBluetoothID.Close();
                                                 if (value != null)
                                                 {
+                                                    keyBluetoothID.Close();
                                                     keyDeviceName.Close();
                                                     keyEnum.Close();
                                                     // Bytes above 0x7F decode as '?'. Trailing zero
