@@ -104,7 +104,7 @@ namespace ViatorCheckBT.Tests
             Assert.Equal("COM100", stored.AuxPort);
             Assert.Equal("True", new ProgramRegistryData().ProgKeyS(@"Software\GaltaLor\Com Filter\", "Startup Enabled"));
             Assert.True(ProgramRegistryData.COMBitMaskCheck(12));
-            Ui.Pump(() => File.Exists(Path.Combine(filter, "filter.log")), 10000);
+            Ui.Pump(() => File.Exists(Path.Combine(filter, "filter.log")) && new FileInfo(Path.Combine(filter, "filter.log")).Length > 0, 10000);
             Assert.StartsWith("filter stand-in started", File.ReadAllText(Path.Combine(filter, "filter.log")));
         }
 
