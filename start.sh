@@ -36,4 +36,4 @@ fi
 
 cd "$run"
 ProgramFiles="$run/programfiles" MONO_REGISTRY_PATH="$run/registry" MONO_IOMAP=all LD_PRELOAD="$shim" \
-  mono "$root/003_ViatorCheckBT/bin/Debug/net48/ViatorCheckBT.exe"
+  mono "$root/ViatorCheckBT/bin/Debug/net48/ViatorCheckBT.exe"
