@@ -356,7 +356,7 @@ namespace ProgRegData
                     continue;
 
                 // Read case-insensitively here, unlike the exact "True" match in ComFilterEnabled.
-                this.port.PEnabled = Convert.ToBoolean(Reg.ProgKey(ComFilterRegistryData.PORT_ENABLED).ToLower() == "true");
+                this.port.PEnabled = (Reg.ProgKey(ComFilterRegistryData.PORT_ENABLED).ToLower() == "true");
 
                 // PORT is a struct, so each yield returns a copy. Reusing the field does not
                 // change values already handed out.

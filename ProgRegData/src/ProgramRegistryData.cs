@@ -171,20 +171,20 @@ namespace ProgRegData
         // Simple program call, only using the new software location.
         public String ProgKeyS(String regLoc, String Name)
         {
-            Microsoft.Win32.RegistryKey xxRegKey;
+            Microsoft.Win32.RegistryKey regLocKey;
 
             // regLoc is a full path under HKLM, not a path relative to SoftwareKey. It is opened
             // read-only.
-            xxRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(regLoc, false);
-            if (xxRegKey != null)
+            regLocKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(regLoc, false);
+            if (regLocKey != null)
             {
-                if (xxRegKey.GetValue(Name) == null)
+                if (regLocKey.GetValue(Name) == null)
                 {
                     return (null);
                 }
                 else
                 {
-                    return (xxRegKey.GetValue(Name).ToString());
+                    return (regLocKey.GetValue(Name).ToString());
                 }
             }
             else
@@ -222,18 +222,18 @@ namespace ProgRegData
         // Simple program call, only using the new software location.
         public int ProgKeyDW(String regLoc, String Name, int defaultVal)
         {
-            Microsoft.Win32.RegistryKey xxRegKey;
+            Microsoft.Win32.RegistryKey regLocKey;
 
-            xxRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(regLoc, false);
-            if (xxRegKey != null)
+            regLocKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(regLoc, false);
+            if (regLocKey != null)
             {
-                if (xxRegKey.GetValue(Name) == null)
+                if (regLocKey.GetValue(Name) == null)
                 {
                     return (defaultVal);
                 }
                 else
                 {
-                    return ((int)xxRegKey.GetValue(Name));
+                    return ((int)regLocKey.GetValue(Name));
                 }
             }
             else
@@ -291,7 +291,7 @@ namespace ProgRegData
                     // when the query returns nothing.
                     pID += mgt["ProcessorID"].ToString();
                 }
-                return (pID.ToString());
+                return (pID);
             }
         }
 
@@ -301,7 +301,7 @@ namespace ProgRegData
         {
             get
             {
-                string hdd = "";
+                string serialNum = "";
 
                 ManagementObjectSearcher MgtSrch = new ManagementObjectSearcher(
                     "Select * From Win32_BaseBoard");
@@ -310,9 +310,9 @@ namespace ProgRegData
                 {
                     // Values from all boards are joined with no separator. The result is "" when
                     // the query returns nothing.
-                    hdd += mgt["SerialNumber"].ToString();
+                    serialNum += mgt["SerialNumber"].ToString();
                 }
-                return (hdd.ToString());
+                return (serialNum);
             }
         }
 
@@ -399,15 +399,14 @@ namespace ProgRegData
         // registry location.
         public int IntValue(String toConvert)
         {
-            String temp = toConvert;
             int i;
             try   // Test section.
             {
                 // Only the leading digits are read: "12" gives 12 and "3abc" gives 3. "abc", ""
                 // and null give -1.
-                for (i = 0; i < temp.Length; i++)
+                for (i = 0; i < toConvert.Length; i++)
                 {
-                    if (!Char.IsNumber(temp, i))
+                    if (!Char.IsNumber(toConvert, i))
                     {
                         break;
                     }
@@ -418,7 +417,7 @@ namespace ProgRegData
                     // Values above 32767 overflow Int16 and the catch turns them into -1.
                     // Char.IsNumber also accepts non-ASCII numerals, which Convert rejects, so
                     // those give -1 as well.
-                    return (Convert.ToInt16(temp.Substring(0, i)));
+                    return (Convert.ToInt16(toConvert.Substring(0, i)));
                 }
                 else
                 {
@@ -438,7 +437,7 @@ namespace ProgRegData
             // Entries after the index shift down one place and the array shrinks by one, keeping
             // the order. Removing index 1 from [a, b, c, d] gives [a, c, d]. A one-entry array
             // becomes empty.
-            if (index < 0 || index >= (int)ports.Length)
+            if (index < 0 || index >= ports.Length)
                 return false;
 
             if (ports.Length > 1)
@@ -456,7 +455,7 @@ namespace ProgRegData
                     }
                 }
             }
-            Array.Resize<ComPorts>(ref ports, (int)ports.Length - 1);
+            Array.Resize<ComPorts>(ref ports, ports.Length - 1);
             return true;
         }
 
@@ -484,16 +483,16 @@ namespace ProgRegData
                 // First use method which will return the "allocated" comports, which include "VSerialXXX" ports
                 // as well as Bluetooth "invalid" ports.
                 Console.WriteLine("Looking for HARDWARE\\DEVICEMAP\\SERIALCOMM");
-                Microsoft.Win32.RegistryKey timmyKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( @"HARDWARE\\DEVICEMAP\\SERIALCOMM", false);
+                Microsoft.Win32.RegistryKey serialCommKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( @"HARDWARE\\DEVICEMAP\\SERIALCOMM", false);
                 // SERIALCOMM value names are the kernel device names that the tests below look at.
                 // The value data is the port name, such as COM3.
-                foreach (String name in timmyKey.GetValueNames())
+                foreach (String name in serialCommKey.GetValueNames())
                 {
                     Console.WriteLine("++++++ SerialPortEnumeration(): " + name);
                     // Fields are filled before the entry is known to be kept. An entry only counts
                     // once portCount advances, at the end of the loop or in the matching branch
                     // below.
-                    ports[portCount].COMPortName = timmyKey.GetValue(name).ToString();
+                    ports[portCount].COMPortName = serialCommKey.GetValue(name).ToString();
                     ports[portCount].Active      = false;
 
                     //
@@ -670,7 +669,7 @@ namespace ProgRegData
                     {
                         /* Check if its a value that makes sense before
                          * doing anything, */
-                        Object CheckVal = timmyKey.GetValue(name);
+                        Object CheckVal = serialCommKey.GetValue(name);
 
                         /* First, need to determine if its a VIATOR (of the two
                          * possible variants.
@@ -763,27 +762,21 @@ namespace ProgRegData
         {
             /* COMPORT Detection *
              */
-            IntPtr Zero = (IntPtr)0;
-            string Enu1 = (string)null;
-            IntPtr Zero2 = (IntPtr)0;
-            int DIGCF_ALLCLASSES = DeviceInterfaceConsole.Win32DeviceMgmt.DIGCF_ALLCLASSES;
-            IntPtr Zero3 = (IntPtr)0;
             IntPtr handle;
-            string Enu2 = (string)null;
             ComPorts[] ports = new ComPorts[MAX_PORTS];
             int indexPort = 0;
             System.Collections.ObjectModel.Collection<string> portCollect = new System.Collections.ObjectModel.Collection<string>();
 
             // Without DIGCF_PRESENT, the set also lists devices that are installed but not
             // attached.
-            handle = DeviceInterfaceConsole.Win32DeviceMgmt.SetupDiGetClassDevsEx(Zero, Enu1, Zero2, DIGCF_ALLCLASSES, Zero3, Enu2, IntPtr.Zero);
+            handle = DeviceInterfaceConsole.Win32DeviceMgmt.SetupDiGetClassDevsEx(IntPtr.Zero, null, IntPtr.Zero,
+                DeviceInterfaceConsole.Win32DeviceMgmt.DIGCF_ALLCLASSES, IntPtr.Zero, null, IntPtr.Zero);
 
             // On this path the method returns null, not an empty array, so callers must test for
             // null.
             if (handle == IntPtr.Zero)
             {
-                ports = null;
-                return (ports);
+                return (null);
             }
 
             int itemIndex = 0;
@@ -796,7 +789,7 @@ namespace ProgRegData
                 data.cbSize = 28;
                 data.ClassGuid = Guid.Empty;
                 data.DevInst = 0;
-                data.Reserved = (System.UIntPtr)(ulong)0;
+                data.Reserved = UIntPtr.Zero;
 
                 // The loop ends only on ERROR_NO_MORE_FILES. Any other failure skips that index
                 // and carries on.
@@ -926,8 +919,8 @@ namespace ProgRegData
 
             // Now use a numeric comparator just as safety method to ensure
             // the fetched ports are in a "useable order"
-            NumericComparer ph = new NumericComparer();
-            Array.Sort(ports, ph);
+            NumericComparer nc = new NumericComparer();
+            Array.Sort(ports, nc);
 
             return (ports);
         }
@@ -956,7 +949,7 @@ namespace ProgRegData
                     {
                         if(excluded(exclusionList, i) == false)
                         {
-                            returnedList[j++] = "COM" + Convert.ToInt16(i).ToString();
+                            returnedList[j++] = "COM" + i.ToString();
                         }
                         else
                         {
@@ -965,7 +958,7 @@ namespace ProgRegData
                                 /* Port is locked down and is in use by someone 
                                  * else.
                                  */
-                                returnedList[j++] = "COM" + Convert.ToInt16(i).ToString() + " (mapped)";
+                                returnedList[j++] = "COM" + i.ToString() + " (mapped)";
                             }
                         }
                     }
@@ -977,13 +970,13 @@ namespace ProgRegData
                         {
                             if (excluded(exclusionList, i) == false)
                             {
-                                returnedList[j++] = "COM" + Convert.ToInt16(i).ToString() + " (in use)";
+                                returnedList[j++] = "COM" + i.ToString() + " (in use)";
                             }
                             else
                             {
                                 // We're touching one of ours
                                 // outta the "expected list", its our port number.
-                                returnedList[j++] = "COM" + Convert.ToInt16(i).ToString() + " (mapped)";
+                                returnedList[j++] = "COM" + i.ToString() + " (mapped)";
                             }
 
                         }
@@ -1019,7 +1012,7 @@ namespace ProgRegData
                 // Entries must have the form "COMn". A null entry ends the search with false, and
                 // "" is skipped. An entry that fails to parse ends the search with false through
                 // the catch.
-                for (int i = 0; i < (int)excList.Length; i++)
+                for (int i = 0; i < excList.Length; i++)
                 {
                     if (excList[i] == null)
                         return(false);
@@ -1050,7 +1043,7 @@ namespace ProgRegData
             String compareStr;
             try
             {
-                for (int i = 0; i < (int)openPorts.Length; i++)
+                for (int i = 0; i < openPorts.Length; i++)
                 {
                     if (openPorts[i] == null)
                         return (-1);
