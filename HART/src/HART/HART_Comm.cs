@@ -142,8 +142,6 @@ namespace HART
 		/// </summary>
 		private void serialPortHART_DataReceived(object sender, SerialDataReceivedEventArgs e)
 		{
-			System.Threading.Thread.CurrentThread.GetHashCode();
-
 			if (serialPortHART == null)
 				return;
 			
@@ -192,7 +190,7 @@ namespace HART
 							return;
 
 						Timeout = 0;
-						TimeSpan dtSpan2 = hpt.Now - lastCharRxTime;
+						TimeSpan gap = hpt.Now - lastCharRxTime;
 						lastCharRxTime = hpt.Now;
 						RxTimeoutFlag = true;
 
@@ -215,8 +213,6 @@ namespace HART
 								HARTRcvdMsg.HARTPacket.HPGAPErrors = 0;
 								byteCount = 0;
 								RxError = false;
-
-								hpt.StrTime();
 							}
 							newPacket = false;
 							if(rxByte == 0xFF)
@@ -236,8 +232,8 @@ namespace HART
 						// The gap is the time since the previous byte; it is not counted for the
 						// delimiter, whose previous byte is part of the preamble.
 						if(!pastPreamble)
-							dtSpan2 = TimeSpan.Zero;
-						if(dtSpan2.Milliseconds > GAP_ERROR)
+							gap = TimeSpan.Zero;
+						if(gap.Milliseconds > GAP_ERROR)
 						{
 							HARTRcvdMsg.HARTPacket.HPGAPErrors++;
 							if(!allowGAPError)
@@ -254,7 +250,6 @@ namespace HART
 								// packet.
 								if( ((rxByte &0x07) != 0x01) && ((rxByte &0x07) != 0x02) && ((rxByte &0x07) != 0x06))
 								{
-									hpt.StrTime();
 									newPacket = true;
 								}
 								else
@@ -420,15 +415,11 @@ namespace HART
 									else
 									{
 										ValidPacketFrame = false;
-
-										hpt.StrTime();
 									}
 								}
 								else
 								{
 									ValidPacketFrame = false;
-
-									hpt.StrTime();
 								}
 								// A packet that arrived during a receive error is never marked
 								// received, so its bytes keep being folded into the check byte
@@ -453,7 +444,7 @@ namespace HART
 							}
 							else
 							{
-								HARTRcvdMsg.HARTPacket.CalculatedCheckByte = (byte)((byte)(HARTRcvdMsg.HARTPacket.CalculatedCheckByte) ^ rxByte);
+								HARTRcvdMsg.HARTPacket.CalculatedCheckByte = (byte)(HARTRcvdMsg.HARTPacket.CalculatedCheckByte ^ rxByte);
 							}
 						}
 
@@ -465,7 +456,6 @@ namespace HART
 						}
 						else
 						{
-							hpt.StrTime();
 							switch(HARTRcvdMsg.HART_FrameType())
 							{
 								case HART_Protocol.HART_FRAME_TYPE.ACK:
@@ -483,7 +473,6 @@ namespace HART
 									}
 									break;
 								case HART_Protocol.HART_FRAME_TYPE.BACK:
-									HARTRcvdMsg.HART_MasterType();
 									if(monitorMode)
 									{
 										ValidPacketFrame = true;
@@ -632,8 +621,6 @@ namespace HART
 				HARTStartTime = hpt.Now;
 				HARTTimeout = waitTime;
 
-				hpt.StrTime();
-
 				switch(newState)
 				{
 					case HART_BUS_STATE.Unknown:
@@ -698,7 +685,6 @@ namespace HART
 
 		public void serialPortHART_ErrorReceived(object sender, SerialErrorReceivedEventArgs e)	
 		{
-			hpt.StrTime();
 			HART_BusError();
 		}
 
@@ -741,10 +727,6 @@ namespace HART
 		/// </summary>
 		private void WatchTimeouts()
 		{
-			Thread.CurrentThread.GetHashCode();
-
-			hpt.StrTime();
-
 			serialPortHART.DataReceived += new SerialDataReceivedEventHandler(serialPortHART_DataReceived);
 
 			// Sets the system timer resolution to 1 ms so Sleep(1) and the millisecond timeouts
@@ -755,8 +737,6 @@ namespace HART
 			{
 				lock(synchronizeVariable)
 				{
-					hpt.StrTime();
-
 					// The silence window is masterRT1 plus STO only while burstMode is set
 					// (Convert.ToInt16(true) is 1), so with RT1_S it is 375 ms, or 631 ms during
 					// burst traffic.
@@ -779,8 +759,6 @@ namespace HART
 
 			} while (StopFlag == false);
 			timeEndPeriod(1);
-			hpt.StrTime();
-
 		}
 
 		/// <summary>
@@ -792,8 +770,6 @@ namespace HART
 		{
 			lock(synchronizeVariable)
 			{
-				hpt.StrTime();
-
 				if(burstMode)
 				{
 					HART_NewState(HART_BUS_STATE.BurstSlave, 0);
@@ -826,8 +802,6 @@ namespace HART
 		{
 			lock(synchronizeVariable)
 			{
-				hpt.StrTime();
-
 				if(masterMode  == HART_Protocol.MASTER_TYPE.Secondary)
 				{
 					masterTimeToSend = true;
@@ -865,7 +839,6 @@ namespace HART
 		{
 			timeBeginPeriod(1); // call with argument of 1 to set the desired minimum resolution to 1 millisecond
 
-			hpt.StrTime();
 			int count;
 
 			for(count = MAX_MSG_TIME; count > 0; count--)
@@ -880,8 +853,6 @@ namespace HART
 			timeEndPeriod(1);
 			lock(synchronizeVariable)
 			{
-				hpt.StrTime();
-
 				if(count <= 0)
 				{
 					return false;
@@ -898,8 +869,6 @@ namespace HART
 		{
 			timeBeginPeriod(1); // call with argument of 1 to set the desired minimum resolution to 1 millisecond
 
-			hpt.StrTime();
-
 			int count;
 
 			for(count = MAX_MSG_TIME; count > 0; count--)
@@ -914,8 +883,6 @@ namespace HART
 			timeEndPeriod(1);
 			lock(synchronizeVariable)
 			{
-				hpt.StrTime();
-
 				if(count <= 0)
 				{
 					return false;
