@@ -815,7 +815,7 @@ namespace HART {
                 }
                 // extended command number
                 if (HARTPacket.HPCommand > MAX_COMMAND_BYTES)
-                    tmp += "[ C " + Hexify((long)HARTPacket.HPCommand, 4) + " ]";
+                    tmp += "[ C " + Hexify(HARTPacket.HPCommand, 4) + " ]";
                 else
                     tmp += "[ C " + Hexify((byte)HARTPacket.HPCommand) + " ]";
                 j = 0;
@@ -1004,20 +1004,15 @@ namespace HART {
             if (returnImmediately)
                 return HART_SendOnce(commandBytes, commandLength, returnImmediately, masterType);
             else {
-                string s;
                 for (int tries = 0; tries < (HART_Protocol.MAX_HART_SEND_TRIES + 1); tries++) {
-                    s = HARTComm?.hpt.StrTime() + " - ";
                     switch (HART_SendOnce(commandBytes, commandLength, returnImmediately, masterType)) {
                         case HART_SEND.Unknown:
-                            s = HARTComm?.hpt.StrTime() + " - ";
                             return HART_SEND.Unknown;
                         case HART_SEND.ResponseReceived:
                             return HART_SEND.ResponseReceived;
                         case HART_SEND.Timeout: break;
                     }
-                    s = HARTComm.hpt.StrTime() + " - ";
                 }
-                s = HARTComm.hpt.StrTime() + " - ";
                 return HART_SEND.Timeout;
             }
         }
@@ -1052,8 +1047,8 @@ namespace HART {
                     if (OnDelay != null) OnDelay(this);
                     else Thread.Sleep(9);
                     ts = HARTComm.hpt.Now - writeReadyTime;
-                } while ((int)(ts.Seconds * 1000 + ts.Milliseconds) <
-                    ((9167 * commandLength + 1000 + WRITE_TIMEOUT) / 1000));
+                } while ((ts.Seconds * 1000 + ts.Milliseconds) <
+                    ((HART_Comm.CHAR_TIMES * commandLength + HART_Comm.CHAR_SEND_ADD_TIME + WRITE_TIMEOUT) / HART_Comm.MICROSECONDS_PER_MILLISECOND));
 
                 HARTComm.HART_NewState(HART_Comm.HART_BUS_STATE.Slave, 0);
                 // RTS is dropped only after the frame has been fully transmitted, switching the
@@ -1177,7 +1172,7 @@ namespace HART {
                     else Thread.Sleep(9);
                     ts = HARTComm.hpt.Now - writeReadyTime;
                 } while (((ts.Seconds * 1000 + ts.Milliseconds))
-                    < ((9167 * commandLength + 1000 + WRITE_TIMEOUT) / 1000));
+                    < ((HART_Comm.CHAR_TIMES * commandLength + HART_Comm.CHAR_SEND_ADD_TIME + WRITE_TIMEOUT) / HART_Comm.MICROSECONDS_PER_MILLISECOND));
                 HARTComm.HART_NewState(HART_Comm.HART_BUS_STATE.Unknown, 0);
                 serialPortHART.RtsEnable = false;
                 return HART_SEND.Sent;
