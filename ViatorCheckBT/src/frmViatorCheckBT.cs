@@ -342,17 +342,17 @@ namespace ViatorCheckBT
             byte PolledAddrStatus = this.HartMaster.HARTPacket.HPData[0];
             byte DevVarClass = this.HartMaster.HARTPacket.HPData[1];
 
-            byte ManufID = (byte)(this.HartMaster.HARTPacket.HPData[3] & 0xFF);
-            byte DevType = (byte)(this.HartMaster.HARTPacket.HPData[4] & 0xFF);
-            byte UniHARTRev = (byte)(this.HartMaster.HARTPacket.HPData[6] & 0xFF);
-            byte DevRev = (byte)(this.HartMaster.HARTPacket.HPData[7] & 0xFF);
-            byte SWRev = (byte)(this.HartMaster.HARTPacket.HPData[8] & 0xFF);
+            byte ManufID = this.HartMaster.HARTPacket.HPData[3];
+            byte DevType = this.HartMaster.HARTPacket.HPData[4];
+            byte UniHARTRev = this.HartMaster.HARTPacket.HPData[6];
+            byte DevRev = this.HartMaster.HARTPacket.HPData[7];
+            byte SWRev = this.HartMaster.HARTPacket.HPData[8];
             // Bits 7..3 of this byte form the 5-bit hardware revision, so 0..31; the low 3 bits
             // are dropped. Example: 0x2B >> 3 = 5.
             byte HWRev = (byte)((this.HartMaster.HARTPacket.HPData[9] >> 3) & 0x1F);  // Remove 5 bit (32 possible values)
             // The device ID is three bytes, most significant first. Example: 0x12, 0x34, 0x56
             // gives 0x123456 = 1193046.
-            uint DevID = (uint)(((this.HartMaster.HARTPacket.HPData[11] & 0xFF)*0x10000) + ((this.HartMaster.HARTPacket.HPData[12] & 0xFF)*0x100) + (this.HartMaster.HARTPacket.HPData[13] & 0xFF));
+            uint DevID = (uint)((this.HartMaster.HARTPacket.HPData[11]*0x10000) + (this.HartMaster.HARTPacket.HPData[12]*0x100) + this.HartMaster.HARTPacket.HPData[13]);
             int ManufIDExtension = 0;
             // The extended manufacturer ID bytes are only read when the universal revision is
             // above 5, so a shorter reply from an older device is never indexed that far.
@@ -387,8 +387,8 @@ namespace ViatorCheckBT
             // The long-frame address is built from the label text that HART_ReadUniqueID wrote, so
             // it must run first. Only the low 6 bits of the manufacturer ID are kept. Example:
             // 0x4D & 0x3F = 0x0D.
-            UniqueAddress.ManufID = (byte)(byte.Parse(lblHartManufacturerIDNum.Text) & 0x3F);
-            UniqueAddress.DeviceType = (byte)(byte.Parse(lblHartDeviceTypeNum.Text));
+            UniqueAddress.ManufID = (byte)(byte.Parse(lblHartManufacturerIDNum.Text) & HART_Protocol.MANUFACTURER_MASK);
+            UniqueAddress.DeviceType = byte.Parse(lblHartDeviceTypeNum.Text);
             // A FormatException is thrown here when the labels are still empty or hold non-numeric
             // text; nothing in this method catches it.
             UniqueAddress.UniqueDeviceIdentifier = long.Parse(lblHartDeviceIDNum.Text);
@@ -429,10 +429,8 @@ namespace ViatorCheckBT
             Array.Copy(this.HartMaster.HARTPacket.HPData, 2, Tag, 0, 6);
             Array.Copy(this.HartMaster.HARTPacket.HPData, 8, Descriptor, 0, 12);
 
-            // These buffers are replaced by the out parameters of UnpackAscii, so their sizes do
-            // not limit the output.
-            char[] TagBuf = new char[8];
-            char[] DescriptionBuf = new char[12];
+            char[] TagBuf;
+            char[] DescriptionBuf;
             StringBuilder sbTag = new StringBuilder();
             StringBuilder sbDesc = new StringBuilder();
             HART_Util.UnpackAscii(6, Tag, out TagBuf);
@@ -508,8 +506,8 @@ namespace ViatorCheckBT
             {
                 // A FormatException from parsing empty labels is caught below, and the GUI is
                 // unlocked in finally either way.
-                UniqueAddress.ManufID = (byte)(byte.Parse(lblHartManufacturerIDNum.Text) & 0x3F);
-                UniqueAddress.DeviceType = (byte)(byte.Parse(lblHartDeviceTypeNum.Text));
+                UniqueAddress.ManufID = (byte)(byte.Parse(lblHartManufacturerIDNum.Text) & HART_Protocol.MANUFACTURER_MASK);
+                UniqueAddress.DeviceType = byte.Parse(lblHartDeviceTypeNum.Text);
                 UniqueAddress.UniqueDeviceIdentifier = long.Parse(lblHartDeviceIDNum.Text);
 
                 this.HartMaster.HART_Command();
@@ -555,15 +553,15 @@ namespace ViatorCheckBT
                         byte PolledAddrStatus = this.HartMaster.HARTPacket.HPData[iDataPtr++];
                         byte DevVarClass = this.HartMaster.HARTPacket.HPData[iDataPtr++];
 
-                        byte PVUnitsCode = (byte)(this.HartMaster.HARTPacket.HPData[iDataPtr++] & 0xFF);
+                        byte PVUnitsCode = this.HartMaster.HARTPacket.HPData[iDataPtr++];
 
                         // BitConverter reads in machine order, little-endian on Windows, so the
                         // big-endian bytes are stored in reverse. Example: 42 C8 00 00 gives
                         // 100.0.
-                        bvals[3] = (byte)(this.HartMaster.HARTPacket.HPData[iDataPtr++] & 0xFF);
-                        bvals[2] = (byte)(this.HartMaster.HARTPacket.HPData[iDataPtr++] & 0xFF);
-                        bvals[1] = (byte)(this.HartMaster.HARTPacket.HPData[iDataPtr++] & 0xFF);
-                        bvals[0] = (byte)(this.HartMaster.HARTPacket.HPData[iDataPtr++] & 0xFF);
+                        bvals[3] = this.HartMaster.HARTPacket.HPData[iDataPtr++];
+                        bvals[2] = this.HartMaster.HARTPacket.HPData[iDataPtr++];
+                        bvals[1] = this.HartMaster.HARTPacket.HPData[iDataPtr++];
+                        bvals[0] = this.HartMaster.HARTPacket.HPData[iDataPtr++];
                         float PVMeasure = BitConverter.ToSingle(bvals, 0);
 
                         this.lstboxHartPrimaryVar.BeginUpdate();
@@ -650,8 +648,8 @@ namespace ViatorCheckBT
             int packetSize = 0;
             byte[] HARTOut = new byte[255];
 
-            UniqueAddress.ManufID = (byte)(byte.Parse(lblHartManufacturerIDNum.Text) & 0x3F);
-            UniqueAddress.DeviceType = (byte)(byte.Parse(lblHartDeviceTypeNum.Text));
+            UniqueAddress.ManufID = (byte)(byte.Parse(lblHartManufacturerIDNum.Text) & HART_Protocol.MANUFACTURER_MASK);
+            UniqueAddress.DeviceType = byte.Parse(lblHartDeviceTypeNum.Text);
             UniqueAddress.UniqueDeviceIdentifier = long.Parse(lblHartDeviceIDNum.Text);
 
             this.HartMaster.HART_Command();
@@ -685,32 +683,32 @@ namespace ViatorCheckBT
             bvals[0] = 0x00;
             // The bytes are placed low to high as 00, b2, b3, b4, so the value is (b2 << 8) | (b3
             // << 16) | (b4 << 24).
-            bvals[1] = (byte)(this.HartMaster.HARTPacket.HPData[2] & 0xFF);
-            bvals[2] = (byte)(this.HartMaster.HARTPacket.HPData[3] & 0xFF);
-            bvals[3] = (byte)(this.HartMaster.HARTPacket.HPData[4] & 0xFF);
+            bvals[1] = this.HartMaster.HARTPacket.HPData[2];
+            bvals[2] = this.HartMaster.HARTPacket.HPData[3];
+            bvals[3] = this.HartMaster.HARTPacket.HPData[4];
             UInt32 SerialNum = BitConverter.ToUInt32(bvals, 0);
 
 
             // Reply layout after the units code at 5: upper limit at 6..9, lower limit at 10..13
             // and minimum span at 14..17, each a big-endian float reversed into little-endian
             // order.
-            byte PvUnitCode = (byte)(this.HartMaster.HARTPacket.HPData[5] & 0xFF);
-            bvals[0] = (byte)(this.HartMaster.HARTPacket.HPData[9] & 0xFF);
-            bvals[1] = (byte)(this.HartMaster.HARTPacket.HPData[8] & 0xFF);
-            bvals[2] = (byte)(this.HartMaster.HARTPacket.HPData[7] & 0xFF);
-            bvals[3] = (byte)(this.HartMaster.HARTPacket.HPData[6] & 0xFF);
+            byte PvUnitCode = this.HartMaster.HARTPacket.HPData[5];
+            bvals[0] = this.HartMaster.HARTPacket.HPData[9];
+            bvals[1] = this.HartMaster.HARTPacket.HPData[8];
+            bvals[2] = this.HartMaster.HARTPacket.HPData[7];
+            bvals[3] = this.HartMaster.HARTPacket.HPData[6];
             float PvUpperLimit = BitConverter.ToSingle(bvals, 0);
 
-            bvals[0] = (byte)(this.HartMaster.HARTPacket.HPData[13] & 0xFF);
-            bvals[1] = (byte)(this.HartMaster.HARTPacket.HPData[12] & 0xFF);
-            bvals[2] = (byte)(this.HartMaster.HARTPacket.HPData[11] & 0xFF);
-            bvals[3] = (byte)(this.HartMaster.HARTPacket.HPData[10] & 0xFF);
+            bvals[0] = this.HartMaster.HARTPacket.HPData[13];
+            bvals[1] = this.HartMaster.HARTPacket.HPData[12];
+            bvals[2] = this.HartMaster.HARTPacket.HPData[11];
+            bvals[3] = this.HartMaster.HARTPacket.HPData[10];
             float PvLowerLimit = BitConverter.ToSingle(bvals, 0);
 
-            bvals[0] = (byte)(this.HartMaster.HARTPacket.HPData[17] & 0xFF);
-            bvals[1] = (byte)(this.HartMaster.HARTPacket.HPData[16] & 0xFF);
-            bvals[2] = (byte)(this.HartMaster.HARTPacket.HPData[15] & 0xFF);
-            bvals[3] = (byte)(this.HartMaster.HARTPacket.HPData[14] & 0xFF);
+            bvals[0] = this.HartMaster.HARTPacket.HPData[17];
+            bvals[1] = this.HartMaster.HARTPacket.HPData[16];
+            bvals[2] = this.HartMaster.HARTPacket.HPData[15];
+            bvals[3] = this.HartMaster.HARTPacket.HPData[14];
             float PvMinSpan = BitConverter.ToSingle(bvals, 0);
 
             update_lblHartPVLowerLimit(PvLowerLimit.ToString());
