@@ -313,7 +313,7 @@ namespace ViatorCheckBT
         /// type in the low byte. For example, 0x2601 means manufacturer 0x26 = 38 and device type
         /// 0x01, giving "3051". Because only one byte holds the manufacturer, this table can only
         /// hold manufacturers with codes 0-255. Names are not unique ("IPX" at 0x72E0 and 0x7FE0,
-        /// "ST3000" at 0x1701 and 0x3602, "ph 1054" at 0x360A and 0x2E0A).
+        /// "ST3000" at 0x1701 and 0x3602, "ph 1054" at 0x260A and 0x2E0A).
         /// </summary>
         private INDEX_STRING_STRUCT[] HartDeviceTable = new INDEX_STRING_STRUCT[]
                 {

@@ -45,7 +45,7 @@ namespace ViatorCheckBT
                 // InvalidOperationException. Keep it above the form construction.
                 Application.SetCompatibleTextRenderingDefault(false);
 
-                frmViatorCheckBT V = new frmViatorCheckBT();
+                frmViatorCheckBT mainForm = new frmViatorCheckBT();
                 UInt32 EXE_BEING_RUN_COUNT = Convert.ToUInt32("0004");
                 Application.EnableVisualStyles();
 
@@ -57,28 +57,28 @@ namespace ViatorCheckBT
 
                 if (createdNew)
                 {
-                    V.Text = ProgramName + " for Fabrikam";
+                    mainForm.Text = ProgramName + " for Fabrikam";
                     // In debug mode the window is locked at 1165 by 670 and its title marks the
                     // mode. Otherwise it is locked at 735 by 670. Min, max and size are all equal,
                     // so the user cannot resize it.
-                    if (V.ViatorDebugEnabled)
+                    if (mainForm.ViatorDebugEnabled)
                     {
-                        V.AutoScroll = true;
-                        V.AutoSize = true;
-                        V.Text = PROGNAME + "  !!DEBUG MODE!!";
-                        V.Size = new System.Drawing.Size(1165, 670);
-                        V.MaximumSize = new System.Drawing.Size(1165, 670);
-                        V.MinimumSize = new System.Drawing.Size(1165, 670);
+                        mainForm.AutoScroll = true;
+                        mainForm.AutoSize = true;
+                        mainForm.Text = PROGNAME + "  !!DEBUG MODE!!";
+                        mainForm.Size = new System.Drawing.Size(1165, 670);
+                        mainForm.MaximumSize = new System.Drawing.Size(1165, 670);
+                        mainForm.MinimumSize = new System.Drawing.Size(1165, 670);
                     }
                     else
                     {
-                        V.AutoScroll = false;
-                        V.AutoSize = false;
-                        V.Size = new System.Drawing.Size(735, 670);
-                        V.MaximumSize = new System.Drawing.Size(735, 670);
-                        V.MinimumSize = new System.Drawing.Size(735, 670);
+                        mainForm.AutoScroll = false;
+                        mainForm.AutoSize = false;
+                        mainForm.Size = new System.Drawing.Size(735, 670);
+                        mainForm.MaximumSize = new System.Drawing.Size(735, 670);
+                        mainForm.MinimumSize = new System.Drawing.Size(735, 670);
                     }
-                    V.ShowDialog();
+                    mainForm.ShowDialog();
                     // Keeps the mutex reachable until the dialog closes. Otherwise it could be
                     // collected early and a second copy would then start.
                     GC.KeepAlive(singleMutex);

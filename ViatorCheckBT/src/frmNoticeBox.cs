@@ -28,8 +28,7 @@ namespace ViatorCheckBT
         private void NoticeBox_Load(object sender, System.EventArgs e)
         {
             //the form load populates the listbox with the entries
-            int counter = 0;
-            List<string> test = new List<string>();
+            List<string> duplicates = new List<string>();
             lstboxNoticePorts.BeginUpdate();
 
             // Duplicate names are collected first and flagged only after this loop has finished
@@ -38,12 +37,12 @@ namespace ViatorCheckBT
             {
                 if (Program.CPM.getMappedPortMap(item.viatorComPortName).viatorComPortName != "")
                 {
-                    test.Add(Program.CPM.getMappedPortMap(item.viatorComPortName).viatorComPortName);
+                    duplicates.Add(Program.CPM.getMappedPortMap(item.viatorComPortName).viatorComPortName);
                     tsslMapMsg.Text = "Duplicates exist! Delete before exiting, then remap.";
                 }
             }
             
-            foreach (string dup in test)
+            foreach (string dup in duplicates)
             {
                 Program.CPM.updatePortDuplicatedValue(dup, true);
             }
@@ -109,7 +108,6 @@ namespace ViatorCheckBT
                         ProgRegData.ProgramRegistryData.COMBitMaskSet(mappedPortNum, true);  // give to the in use locator
                     }
                     lstboxNoticePorts.Items.Add(mappedPort);
-                    counter++;
                 }
             }
             lstboxNoticePorts.EndUpdate();
@@ -141,7 +139,7 @@ namespace ViatorCheckBT
                 // becomes 2 and the first pair gets COM101.
                 for (int k = 0; k < freeComPorts.Length; k++)
                 {
-                    if (Convert.ToInt16(freeComPorts[k].Substring((3))) >= 100)
+                    if (Convert.ToInt16(freeComPorts[k].Substring(3)) >= 100)
                     {
                         addPairFrom = k;
                         break;
@@ -153,7 +151,7 @@ namespace ViatorCheckBT
                     //cannot have shadow floating pairs from the start:  COM50
                     for (int k = 0; k < freeComPorts.Length; k++)
                     {
-                        if (Convert.ToInt16(freeComPorts[k].Substring((3))) >= 50)
+                        if (Convert.ToInt16(freeComPorts[k].Substring(3)) >= 50)
                         {
                             addPairFrom = k;
                             break;
@@ -220,7 +218,7 @@ namespace ViatorCheckBT
                     // no HART name have no bit. A name without digits throws, and the outer catch
                     // then skips all remaining exit steps.
                     if (mappedComPorts[i] != "")
-                        ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring((3))), false); // give to the mapped port locator
+                        ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring(3)), false); // give to the mapped port locator
                 }
 
                 MyCOM0COM.updatePairs(mappedComPorts, addedComPorts, isEnabled, false);
@@ -228,7 +226,7 @@ namespace ViatorCheckBT
                 for (int i = 0; i < mappedComPorts.Length; i++)
                 {
                     if (mappedComPorts[i] != "")
-                        ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring((3))), true); // give to the in use locator
+                        ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(mappedComPorts[i].Substring(3)), true); // give to the in use locator
                 }
 
                 Program.CPM.addPortsToReg();
@@ -338,7 +336,7 @@ namespace ViatorCheckBT
                     // because the padding in NoticeBox_Load uses spaces.
                     portForMaskDelete = lstboxNoticePorts.Text.Substring(0, lstboxNoticePorts.Text.IndexOf(" "));
 
-                    ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(portForMaskDelete.Substring((3), portForMaskDelete.Length - 3)), false); // give to the mapped port locator
+                    ProgRegData.ProgramRegistryData.COMBitMaskSet(Convert.ToInt16(portForMaskDelete.Substring(3, portForMaskDelete.Length - 3)), false); // give to the mapped port locator
 
                     // The enabled flag and the port bit have already been changed before this
                     // point. The list entry is removed only if the delete succeeds.
